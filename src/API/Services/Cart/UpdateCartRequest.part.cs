@@ -1,0 +1,58 @@
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using eBay.Common.eBay.API.Models.Cart;
+
+namespace eBay.Common.eBay.API.Services.Cart
+{
+    /// <summary>
+    /// SOAP request for the updateCart operation; the response type carries no parsed fields.
+    /// </summary>
+    public class UpdateCartRequest : EBayCartRequest
+    {
+        public global::System.Collections.Generic.List<global::eBay.Common.eBay.API.Models.Cart.ShippingService> ShippingService;
+        public string CartIdentifier;
+
+        public UpdateCartRequest()
+        {
+            // The operation name also forms the wrapper element name, so this yields an
+            // "updateCartRequest" element.
+            soaOperationName = "updateCart";
+            ResponseClass = typeof(UpdateCartResponse);
+        }
+
+        internal override void BuildRequest()
+        {
+            base.BuildRequest();
+
+            string nameSpace = this._serviceNS.ToString();
+
+            // Children must share the service namespace or the server will not match them to the
+            // operation.
+            XElement requestElem = new XElement(XName.Get(soaOperationName + "Request", nameSpace));
+
+            // <shippingService/>
+            if (ShippingService != null)
+            {
+                var tmpElem = new XElement(XName.Get("ShippingService", nameSpace));
+                requestElem.Add(tmpElem);
+
+                foreach (var service in ShippingService)
+                {
+                    var itemShippingServiceElem = new XElement(XName.Get("itemShippingService", nameSpace));
+                    tmpElem.Add(itemShippingServiceElem);
+
+                    // One itemShippingService child per entry, each holding only the identifier.
+                    itemShippingServiceElem.Add(SimpleValueToNode<string>("shippingServiceIdentifier", service.ShippingServiceIdentifier));
+                }
+            }
+
+            // <cartIdentifier/>
+            if (CartIdentifier != null)
+            {
+                requestElem.Add(SimpleValueToNode<string>("cartIdentifier", CartIdentifier));
+            }
+            // Appended last, after base.BuildRequest has set up the SOAP body node.
+            _soapBodyNode.Add(requestElem);
+        }
+    }
+}

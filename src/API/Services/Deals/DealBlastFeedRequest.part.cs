@@ -1,0 +1,23 @@
+using eBay.Common.eBay.API.Models.Deals;
+using eBay.Common.eBay.API.Services.Base;
+using eBay.Common.eBay.API.Support;
+using eBay.Common.Shared.Logging;
+
+namespace eBay.Common.eBay.API.Services.Deals
+{
+    /// <summary>
+    /// Plain GET of the fixed deals XML feed; there is no request body.
+    /// </summary>
+    public class DealBlastFeedRequest : GenericRequest
+    {
+        public DealBlastFeedRequest()
+        {
+            ResponseClass = typeof(DealBlastFeedResponse);
+        }
+
+        internal override string ApiUrl()
+        {
+            return "http://deals.ebay.com/feeds/xml";
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Xml.Linq;
+using eBay.Common.eBay.API.Models;
+using eBay.Common.eBay.API.Services.Base;
+
+namespace eBay.Common.eBay.API.Services.MyEbayApplication
+{
+	/*Example response xml:
+	 * <?xml version="1.0" encoding="UTF-8"?>
+	<removeFromWonListResponse xmlns="http://www.ebay.com/marketplace/mobile/v1/services">
+		<ack>Success</ack>
+	</removeFromWonListResponse>
+	 */
+	public class RemoveFromWonListResponse : EbaySoaResponse
+	{
+		public RemoveFromWonListResponse()
+			: base(XNamespace.Get("http://www.ebay.com/marketplace/mobile/v1/services"))
+		{
+		}
+		/// <summary>
+		/// Errors are read in the Flavor1 layout and described with the MEA prefix.
+		/// </summary>
+		internal override ApiError ProcessErrorNode(XElement node)
+		{
+			return ProcessErrorNode_Flavor1(node);
+		}
+		public override String ErrorCodeDescription()
+		{
+			return ErrorCodeDescription("MEA");
+		}
+
+	}
+}

@@ -1,0 +1,48 @@
+using System.IO;
+
+namespace eBay.Common.Shared.Logging
+{
+    public class ConsoleLogger : BaseDstLogger
+    {
+        /// <summary>
+        /// Static, so every instance shares one lock. It is created lazily on first use.
+        /// </summary>
+        private static object _lockObject;
+
+        public ConsoleLogger()
+            : base(LoggingDestination.ConsoleLogger, "Console")
+        {
+
+        }
+
+        protected override void WriteLine(string message)
+        {
+            // Null or empty messages are dropped before any locking.
+            if (!string.IsNullOrEmpty(message))
+                this.LogIt(message);
+        }
+
+        private void LogIt(string message)
+        {
+            if (_lockObject == null)
+            {
+                _lockObject = new object();
+            }
+
+            lock (_lockObject)
+            {
+                // Messages longer than 512 characters are read line by line and the lines are
+                // discarded, so nothing is written here.
+                if (message.Length > 512)
+                {
+                    using (StringReader sr = new StringReader(message))
+                    {
+                        while (sr.ReadLine() != null)
+                        { //do nothing
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
