@@ -2,7 +2,6 @@ using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Services;
 using eBay.Common.eBay.API.Services.Base;
 using eBay.Common.eBay.API.Services.Trading;
-using eBay.Common.Shared.Extensions;
 using eBay.Common.Shared.Logging;
 using eBay.Common.Shared.Models;
 using eBay.Common.Shared.Utilities;

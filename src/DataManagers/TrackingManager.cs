@@ -12,7 +12,6 @@ using eBay.Common.eBay.API.Services.Base;
 using eBay.Common.Shared;
 using eBay.Common.Shared.Utilities;
 using eBay.Common.Shared.Logging;
-using Windows.System.Profile;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Xml;

@@ -1,7 +1,6 @@
 using eBay.Common.eBay.API;
 using eBay.Common.eBay.API.Models;
 using System;
-using Windows.Foundation.Diagnostics;
 using System.Globalization;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;

@@ -650,7 +650,7 @@ namespace eBay.Common.eBay.API.Models
                 {
                     foreach (var item in ShippingServiceOptions)
                     {
-                        if (item.InsuranceOption != InsuranceOption.NotOffered)
+                        if (item.InsuranceOption != InsuranceOptionType.Unknown)
                         {
                             return true;
                         }
@@ -661,7 +661,7 @@ namespace eBay.Common.eBay.API.Models
                 {
                     foreach (var item in InternationalShippingServiceOptions)
                     {
-                        if (item.InsuranceOption != InsuranceOption.NotOffered)
+                        if (item.InsuranceOption != InsuranceOptionType.Unknown)
                         {
                             return true;
                         }
@@ -1659,7 +1659,7 @@ namespace eBay.Common.eBay.API.Models
                 return false;
             }
 
-            if (Transaction.PaidStatus != PaidStatusType.Unknown && PaidStatusUtil.GetIsPaidByStatus(Transaction.PaidStatus))
+            if (Transaction.PaidStatus != PaidStatusType.None && PaidStatusUtil.GetIsPaidByStatus(Transaction.PaidStatus))
             {
                 return false;
             }
@@ -1775,9 +1775,9 @@ namespace eBay.Common.eBay.API.Models
                 return String.Empty;
             }
 
-            // PaidStatusType.Unknown is excluded before asking whether the status counts as paid,
+            // PaidStatusType.None is excluded before asking whether the status counts as paid,
             // so an unknown status falls through to the remaining checks.
-            if (Transaction.PaidStatus != PaidStatusType.Unknown && PaidStatusUtil.GetIsPaidByStatus(Transaction.PaidStatus))
+            if (Transaction.PaidStatus != PaidStatusType.None && PaidStatusUtil.GetIsPaidByStatus(Transaction.PaidStatus))
             {
                 return String.Empty;
             }

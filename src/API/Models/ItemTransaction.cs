@@ -1,4 +1,3 @@
-using eBay.Common.eBay.Enums;
 using eBay.Common.eBay.Utilities;
 using eBay.Common.Shared.Models;
 using System;

@@ -609,7 +609,7 @@ namespace eBay.Common.eBay.API.Models
                 // One of the two inequalities always holds because PaidStatus cannot equal both
                 // values, so this guard never excludes anything. The decision rests entirely on
                 // the generic status mapping below.
-                if (PaidStatusType.Default != Transaction.PaidStatus ||
+                if (PaidStatusType.None != Transaction.PaidStatus ||
                     PaidStatusType.Refunded != Transaction.PaidStatus)
                 {
                     if (PaidStatusGenericType.Paid == PaidStatusUtil.GetPaidGenericStatusByStatus(Transaction.PaidStatus))

@@ -1,4 +1,3 @@
-using eBay.Common.eBay.Enums;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

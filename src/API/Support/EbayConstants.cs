@@ -1,8 +1,6 @@
 using System;
-using Windows.UI.Popups;
 using eBay.Common.Shared.Logging;
 using System.Xml.Linq;
-using Windows.System.UserProfile;
 using Windows.Security.ExchangeActiveSyncProvisioning;
 
 namespace eBay.Common.eBay.API.Support

@@ -2,7 +2,6 @@ using System;
 using Windows.Storage;
 using eBay.Common.Shared.Logging;
 using eBay.Common.Shared;
-using Windows.System.UserProfile;
 using eBay.Common.eBay.API.Services.UserAuthentication;
 using eBay.Common.Shared.Interfaces;
 using System.IO;

@@ -4,13 +4,13 @@ namespace eBay.Common.eBay.API.Support
 {
     using global::eBay.Common.eBay.API.Models;
 
-    public class EnumMapper
+    public static class EnumMapper
     {
         /// <summary>
         /// Maps a shipping-type code to ShippingTypes. Null, empty or unrecognised codes return
         /// defaultValue, so callers can pick their own fallback instead of Unknown.
         /// </summary>
-        public static ShippingTypes ToShippingType(string value, ShippingTypes defaultValue = ShippingTypes.Unknown)
+        public static ShippingTypes ToShippingType(this string value, ShippingTypes defaultValue = ShippingTypes.Unknown)
         {
             if (!string.IsNullOrEmpty(value))
             {
@@ -50,7 +50,7 @@ namespace eBay.Common.eBay.API.Support
         /// Only recognises local-pickup service codes. Every other service, including real carrier
         /// codes, returns Unknown, so Unknown here means "not pickup", not "bad input".
         /// </summary>
-        public static ShippingServiceTypes ToShippingServiceType(string value)
+        public static ShippingServiceTypes ToShippingServiceType(this string value)
         {
             if (!string.IsNullOrEmpty(value))
             {
@@ -70,7 +70,7 @@ namespace eBay.Common.eBay.API.Support
         /// ListingType.Chinese. Fixed-price and store codes all map to FixedPriceItem. Unrecognised
         /// codes return Unknown.
         /// </summary>
-        public static ListingType ToListingType(string value)
+        public static ListingType ToListingType(this string value)
         {
             if (!string.IsNullOrEmpty(value))
             {
@@ -95,7 +95,7 @@ namespace eBay.Common.eBay.API.Support
         /// <summary>
         /// Unrecognised, null or empty codes return Unknown, never an exception.
         /// </summary>
-        public static InsuranceOptionType ToInsuranceOptionType(string value)
+        public static InsuranceOptionType ToInsuranceOptionType(this string value)
         {
             if (!string.IsNullOrEmpty(value))
             {
@@ -113,7 +113,7 @@ namespace eBay.Common.eBay.API.Support
         /// Only the three exact VAT codes are recognised. Anything else, including case variants,
         /// returns Unknown.
         /// </summary>
-        public static VatStatusCodeType ToVATStatusCodeType(string value)
+        public static VatStatusCodeType ToVATStatusCodeType(this string value)
         {
             if (!string.IsNullOrEmpty(value))
             {

@@ -13,14 +13,14 @@ namespace eBay.Common.eBay.API.Support
    /// Provides methods to consistently build commonly-used model objects
    /// from a given XML element.
    /// </summary>
-   internal class ModelBuilder
+   internal static class ModelBuilder
    {
       /// <summary>
       /// Reads a monetary amount from an element whose text is the number and whose attribute
       /// carries the currency code. Returns defaultValue unchanged when the element is absent, so
       /// callers pass the current property value to keep it when the XML omits the field.
       /// </summary>
-      internal static AmountType ToAmountType(XElement currencyNode, AmountType defaultValue = null)
+      internal static AmountType ToAmountType(this XElement currencyNode, AmountType defaultValue = null)
       {
          AmountType value = defaultValue;
 
@@ -150,7 +150,7 @@ namespace eBay.Common.eBay.API.Support
       /// on defaultUser, or on a new user when none is given. A null element returns defaultUser
       /// untouched.
       /// </summary>
-      internal static EbayUser ToEbayUser(XElement rootNode, EbayUser defaultUser = null)
+      internal static EbayUser ToEbayUser(this XElement rootNode, EbayUser defaultUser = null)
       {
          EbayUser result = defaultUser;
 
@@ -535,7 +535,7 @@ namespace eBay.Common.eBay.API.Support
       /// instance. Unlike FromShared it keeps the item's current condition and lot size when those
       /// elements are absent.
       /// </summary>
-      private static EbayItem ToEbayItemFromShared(EbayItem item, XElement element)
+      internal static EbayItem ToEbayItemFromShared(EbayItem item, XElement element)
       {
          XNamespace ns = EbayConstants.BaseResultServiceNamespace;
 

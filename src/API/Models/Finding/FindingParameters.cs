@@ -1,11 +1,9 @@
-using Windows.Data.Xml.Dom;
 using eBay.Common;
 using eBay.Common.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using eBay.Common.eBay.Enums;
 
 namespace eBay.Common.eBay.API.Models.Finding
 {
@@ -238,7 +236,7 @@ namespace eBay.Common.eBay.API.Models.Finding
             }
             switch (EbaySettings.Instance.CurrentSiteId)
             {
-                case EbaySiteId.UNKNOWN:
+                case EbaySiteId.Unknown:
                     return true;
                 default:
                     break;
@@ -265,7 +263,7 @@ namespace eBay.Common.eBay.API.Models.Finding
                 case EbaySiteId.DE:
                 case EbaySiteId.IT:
                 case EbaySiteId.UK:
-                case EbaySiteId.UNKNOWN:
+                case EbaySiteId.Unknown:
                     return true;
                 default:
                     break;

@@ -4,12 +4,9 @@ using System.IO;
 using System.Xml.Serialization;
 using Windows.Security.Cryptography;
 using Windows.Storage.Streams;
-using eBay.Common.eBay.Configuration;
-using Windows.Data.Xml.Dom;
 using eBay.Common.Shared;
 using eBay.Common.Shared.Interfaces;
 using eBay.Common.Shared.Models;
-using eBay.Common.Shared.Services;
 
 namespace eBay.Common.eBay.API.Models.MobileDeviceNotification
 {

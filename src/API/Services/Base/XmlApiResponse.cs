@@ -118,8 +118,8 @@ namespace eBay.Common.eBay.API.Services.Base
 							apiError.ParametersList = new List<Tuple<string, string>>();
 						}
 
-						// A missing name attribute gives a null key, not an exception.
-						String key = (String)parameterNode.Attribute("name");
+						// A missing ParamID attribute gives a null key, not an exception.
+						String key = (String)parameterNode.Attribute("ParamID");
 						String value = parameterNode.Value;
 						apiError.ParametersList.Add(new Tuple<string, string>(key, value));
 					}

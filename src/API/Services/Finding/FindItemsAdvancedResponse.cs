@@ -28,7 +28,7 @@ namespace eBay.Common.eBay.API.Services.Finding
 		/// </summary>
 		private void ProcessResponse()
 		{
-			Results = ToPagedResults<FindingItem>(contentNode);
+			Results = ToPagedResults<FindingItem>(contentNode, null);
 			if (Results != null)
 			{
 				Results.Items = ToFindingItemList(contentNode);

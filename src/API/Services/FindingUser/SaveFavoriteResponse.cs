@@ -22,7 +22,7 @@ namespace eBay.Common.eBay.API.Services.FindingUser
 	    </findSavedSearchesResponse>
 	 */
 
-	public class SaveFavoriteResponse : Services.Base.EbayFindingUserResponse
+	public class SaveFavoriteResponse : EbayFindingUserResponse
 	{
         public String SearchId { get; set; }
         public String SearchName { get; set; }

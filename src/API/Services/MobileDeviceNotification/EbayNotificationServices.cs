@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using eBay.Common.eBay.API.Support;
 using eBay.Common.eBay.API.Services.Base;
-using eBay.Common.eBay.API.Models.Base;
 using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Models.MobileDeviceNotification;
 using eBay.Common.Shared.Logging;

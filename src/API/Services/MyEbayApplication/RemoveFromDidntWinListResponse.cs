@@ -3,8 +3,6 @@ using System.Xml.Linq;
 using eBay.Common.eBay.API.Support;
 using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Services.Base;
-using eBay.Common.eBay.API.Models.MyEbayApplication;
-using eBay.Common.eBay.API.Models.Arguments;
 
 namespace eBay.Common.eBay.API.Services.MyEbayApplication
 {

@@ -1,6 +1,5 @@
 using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Services.Base;
-using eBay.Common.eBay.API.Services.Finding.Base;
 using eBay.Common.eBay.API.Support;
 using eBay.Common.Shared.Logging;
 using System.Net;

@@ -1,6 +1,5 @@
 using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Services.Base;
-using eBay.Common.eBay.API.Services.Finding.Dispatch;
 using eBay.Common.eBay.API.Support;
 using System;
 using System.Linq;

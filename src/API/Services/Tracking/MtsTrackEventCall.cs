@@ -1,3 +1,4 @@
+using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Models.Tracking;
 using eBay.Common.eBay.API.Services.Base;
 using eBay.Common.eBay.DataManagers;

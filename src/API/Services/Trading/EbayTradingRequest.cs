@@ -8,7 +8,7 @@ namespace eBay.Common.eBay.API.Services.Trading
     /// <summary>
     /// Base EBL-compliant request for eBay EBL web service calls. Subclass this for specific API requests
     /// </summary>
-    public class EbayTradingRequest : eBay.Common.eBay.API.Services.Base.EbayRequest
+    public class EbayTradingRequest : global::eBay.Common.eBay.API.Services.Base.EbayRequest
     {
         /// <summary>
         /// This element is used for sellers' convenience. It specifies fields to retrieve in the response.

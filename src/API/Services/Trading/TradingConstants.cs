@@ -1,5 +1,4 @@
 using System;
-using Windows.UI.Popups;
 using eBay.Common.Shared.Logging;
 using eBay.Common.eBay.API.Support;
 using eBay.Common.eBay.API.Models;

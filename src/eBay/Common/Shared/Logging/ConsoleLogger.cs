@@ -31,16 +31,21 @@ namespace eBay.Common.Shared.Logging
 
             lock (_lockObject)
             {
-                // Messages longer than 512 characters are read line by line and the lines are
-                // discarded, so nothing is written here.
+                // Messages longer than 512 characters are written line by line.
                 if (message.Length > 512)
                 {
                     using (StringReader sr = new StringReader(message))
                     {
-                        while (sr.ReadLine() != null)
-                        { //do nothing
+                        string line;
+                        while ((line = sr.ReadLine()) != null)
+                        {
+                            System.Console.WriteLine(line);
                         }
                     }
+                }
+                else
+                {
+                    System.Console.WriteLine(message);
                 }
             }
         }

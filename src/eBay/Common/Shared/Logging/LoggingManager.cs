@@ -222,7 +222,7 @@ namespace eBay.Common.Shared.Logging
             {
                 // GetJustClassName is called on a possibly null sender, as in the overload that
                 // passes null.
-                Log(level, LoggingSource.Generic, string.Format("{0}-> {1}", sender.GetJustClassName(), message));
+                Log(level, LoggingSource.Generic, string.Format("{0}-> {1}", ToolboxUtility.GetJustClassName(sender), message));
             }
         }
 

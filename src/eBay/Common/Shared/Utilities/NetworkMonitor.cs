@@ -7,7 +7,6 @@ using System.Diagnostics;
 
 using Windows.Networking;
 using Windows.Networking.Connectivity;
-using Windows.UI.Core;
 
 namespace eBay.Common.Shared.Utilities
 {
