@@ -1,0 +1,76 @@
+// Stand-in for the marketplace's data: users, their addresses and sessions, site countries,
+// postal code rules, remote configuration and received tracking, loaded from marketplace.xml and
+// changed by the calls that the server answers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+
+namespace Marketplace
+{
+    public class MarketplaceState
+    {
+        public class User
+        {
+            public string Id;
+            public string Password;
+            public string Uid;
+            public bool StoreOwner;
+            public XElement Registration;
+            public List<XElement> Addresses;
+        }
+
+        public Dictionary<string, User> Users { get; private set; }
+        public Dictionary<string, User> Tokens { get; private set; }
+        /// <summary>Site global id to country code.</summary>
+        public Dictionary<string, string> SiteCountries { get; private set; }
+        public Dictionary<string, Regex> PostalCodes { get; private set; }
+        public XElement Configuration { get; private set; }
+        public TimeSpan ClockOffset { get; private set; }
+        /// <summary>Tracking sessions received, newest last; each device's rover cookie.</summary>
+        public List<XElement> TrackingSessions { get; private set; }
+        public Dictionary<string, string> RoverCookies { get; private set; }
+
+        public MarketplaceState(string dataFile)
+        {
+            XElement data = XElement.Load(dataFile);
+            ClockOffset = TimeSpan.FromMinutes((double)data.Attribute("clockOffsetMinutes"));
+            Users = data.Elements("user").Select(u => new User
+            {
+                Id = (string)u.Attribute("id"),
+                Password = (string)u.Attribute("password"),
+                Uid = (string)u.Attribute("uid"),
+                StoreOwner = (bool?)u.Attribute("storeOwner") ?? false,
+                Registration = u.Element("registration"),
+                Addresses = u.Elements("address").ToList()
+            }).ToDictionary(u => u.Id.ToLowerInvariant());
+            SiteCountries = data.Elements("site").ToDictionary(s => (string)s.Attribute("globalId"), s => (string)s.Attribute("country"));
+            PostalCodes = data.Elements("postalCode").ToDictionary(p => (string)p.Attribute("country"), p => new Regex((string)p.Attribute("pattern")));
+            Configuration = data.Element("configuration");
+            Tokens = new Dictionary<string, User>();
+            TrackingSessions = new List<XElement>();
+            RoverCookies = new Dictionary<string, string>();
+        }
+
+        /// <summary>Opens a session for the user and gives its token.</summary>
+        public string IssueToken(User user)
+        {
+            string token = "tk-" + Guid.NewGuid().ToString("N");
+            Tokens[token] = user;
+            return token;
+        }
+
+        public User UserOfToken(string token)
+        {
+            User user;
+            return token != null && Tokens.TryGetValue(token, out user) ? user : null;
+        }
+
+        public bool IsPostalCodeOf(string country, string postalCode)
+        {
+            Regex pattern;
+            return country != null && postalCode != null && PostalCodes.TryGetValue(country, out pattern) && pattern.IsMatch(postalCode);
+        }
+    }
+}

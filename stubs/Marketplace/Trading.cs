@@ -1,0 +1,63 @@
+// Stand-in for the marketplace's Trading service (POST, routed by X-EBAY-API-CALL-NAME): answers in
+// its XML form, with its error form for a missing or unknown token.
+using System.Xml.Linq;
+
+namespace Marketplace
+{
+    public partial class MarketplaceServer
+    {
+        /// <summary>Trading error codes the library knows: a token that does not exist or is invalid.</summary>
+        public const int kNoToken = 930;
+        public const int kInvalidToken = 21916984;
+
+        private Reply Trading(Call call, string callName)
+        {
+            MarketplaceState.User user = State.UserOfToken(call.Header("X-EBAY-API-IAF-TOKEN"));
+            if (user == null)
+                return TradingError(callName, call.Header("X-EBAY-API-IAF-TOKEN") == null ? kNoToken : kInvalidToken, "The authentication token is not valid.");
+            switch (callName)
+            {
+                case "GetUser":
+                    return GetUser(user);
+                default:
+                    return TradingError(callName, 2, "Unsupported call " + callName + ".");
+            }
+        }
+
+        /// <summary>A Trading or Shopping answer: the call's response element with Timestamp and Ack.</summary>
+        private XElement UrnResponse(string callName, string ack, params object[] content)
+        {
+            return new XElement(Urn + (callName + "Response"),
+                new XElement(Urn + "Timestamp", Iso(Now)), new XElement(Urn + "Ack", ack), content);
+        }
+
+        private Reply TradingError(string callName, int code, string message, string parameter = null)
+        {
+            return new Reply
+            {
+                Xml = UrnResponse(callName, "Failure", new XElement(Urn + "Errors",
+                    new XElement(Urn + "ShortMessage", message),
+                    new XElement(Urn + "LongMessage", message),
+                    new XElement(Urn + "ErrorCode", code),
+                    new XElement(Urn + "SeverityCode", "Error"),
+                    parameter == null ? null : new XElement(Urn + "ErrorParameters", new XAttribute("ParamID", "0"), new XElement(Urn + "Value", parameter)),
+                    new XElement(Urn + "ErrorClassification", "RequestError")))
+            };
+        }
+
+        private Reply GetUser(MarketplaceState.User user)
+        {
+            var reply = new Reply
+            {
+                Xml = UrnResponse("GetUser", "Success", new XElement(Urn + "User",
+                    new XElement(Urn + "UserID", user.Id),
+                    new XElement(Urn + "RegistrationAddress",
+                        new XElement(Urn + "Country", (string)user.Registration.Attribute("country")),
+                        new XElement(Urn + "PostalCode", (string)user.Registration.Attribute("postalCode"))),
+                    new XElement(Urn + "SellerInfo", new XElement(Urn + "StoreOwner", user.StoreOwner ? "true" : "false"))))
+            };
+            reply.Headers["X-Ebay-Api-Msuuid"] = user.Uid;
+            return reply;
+        }
+    }
+}
