@@ -33,8 +33,18 @@ namespace Windows.UI.Xaml
     public class DispatcherTimer
     {
         private Timer _timer;
+        private TimeSpan _interval;
 
-        public TimeSpan Interval { get; set; }
+        /// <summary>A new interval applies to a running timer too.</summary>
+        public TimeSpan Interval
+        {
+            get { return _interval; }
+            set
+            {
+                _interval = value;
+                _timer?.Change(value, value);
+            }
+        }
 
         public bool IsEnabled { get { return _timer != null; } }
 

@@ -18,6 +18,7 @@ using Xunit;
 namespace BackEnd.Tests
 {
     /// <summary>Job 24: the local helpers the UI uses.</summary>
+    [Collection("BackEnd")]
     public class LocalHelpersTests
     {
         public LocalHelpersTests()
@@ -145,6 +146,7 @@ namespace BackEnd.Tests
             Assert.Same(rang.Task, await Task.WhenAny(rang.Task, Task.Delay(5000)));
             Assert.Equal("test-kept", await rang.Task);
             alarms.Remove("test-kept");
+            timer.Interval = TimeSpan.FromMinutes(1);
             Assert.False(removedRang);
         }
 

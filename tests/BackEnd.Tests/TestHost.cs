@@ -1,29 +1,62 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using eBay.Common.eBay;
-using eBay.Common.Shared.Logging;
-using eBay.Common.Shared.Utilities;
+using eBay.Common.eBay.API.Support;
+using Marketplace;
 using Windows.Storage;
+using Xunit;
 
 namespace BackEnd.Tests
 {
     /// <summary>
-    /// Does the app's part once for all tests: a fresh data folder, then the singletons in the
-    /// order the app creates them.
+    /// Does the app's part once for all tests: a fresh data folder, the marketplace stand-in on a
+    /// free port with the settings pointed at it, then the example's start of the back end.
     /// </summary>
     public static class TestHost
     {
+        public static MarketplaceServer Marketplace { get; private set; }
+
         static TestHost()
         {
             ApplicationData.BaseFolder = Path.Combine(Path.GetTempPath(), "BackEnd.Tests", Guid.NewGuid().ToString("N"));
-            LoggingManager.InstanceCreator();
-            EbaySettings.InstanceCreator();
-            NetworkMonitor.InstanceCreator();
-            ToolboxUtility.InstanceCreator();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Marketplace = new MarketplaceServer();
+            Marketplace.Start(port);
+
+            var settings = EbaySettings.InstanceCreator();
+            string host = "127.0.0.1:" + port;
+            foreach (var property in typeof(ApiSettings).GetProperties())
+            {
+                var url = property.GetValue(settings) as string;
+                if (url != null)
+                    property.SetValue(settings, url.Replace("127.0.0.1:8090", host));
+            }
+            settings.Sites.ForEach(s => s.SearchCompleteUrlBase = s.SearchCompleteUrlBase.Replace("127.0.0.1:8090", host));
+            Example.Program.StartBackEnd().GetAwaiter().GetResult();
         }
 
         public static void Start()
         {
         }
+
+        /// <summary>Waits up to ten seconds for the condition.</summary>
+        public static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+    }
+
+    /// <summary>Tests that share the back end's global state run one at a time.</summary>
+    [CollectionDefinition("BackEnd")]
+    public class BackEndCollection
+    {
     }
 }
