@@ -343,8 +343,9 @@ namespace eBay.Common.eBay.DataManagers
             finally
             {
                 // Clears the loading flag so IsDataLoading turns false and the alarm callback can
-                // start a new request.
-                _getConfigurationRequest = null;
+                // start a new request; a stale reply leaves the newer request pending.
+                if (ApiResponse.IsResponseCurrent(response, _getConfigurationRequest))
+                    _getConfigurationRequest = null;
             }
 		}
 
