@@ -21,6 +21,27 @@ namespace Marketplace
             public List<XElement> Addresses;
         }
 
+        /// <summary>One listing; Data holds its fields from the data file.</summary>
+        public class Item
+        {
+            public XElement Data;
+            public string Id { get { return (string)Data.Attribute("id"); } }
+            public string Site { get { return (string)Data.Attribute("site"); } }
+            public string Title { get { return (string)Data.Attribute("title"); } }
+            public string Format { get { return (string)Data.Attribute("format"); } }
+            public string Seller { get { return (string)Data.Attribute("seller"); } }
+            public string Currency { get { return (string)Data.Attribute("currency"); } }
+            public decimal Price { get { return (decimal)Data.Attribute("price"); } set { Data.SetAttributeValue("price", value); } }
+            public decimal Shipping { get { return (decimal)Data.Attribute("shipping"); } }
+            public int Bids { get { return (int?)Data.Attribute("bids") ?? 0; } set { Data.SetAttributeValue("bids", value); } }
+            public DateTime Start;
+            public DateTime End;
+            public bool Flag(string name) { return (bool?)Data.Attribute(name) ?? false; }
+            public string this[string name] { get { return (string)Data.Attribute(name); } }
+        }
+
+        public List<Item> Items { get; private set; }
+
         public Dictionary<string, User> Users { get; private set; }
         public Dictionary<string, User> Tokens { get; private set; }
         /// <summary>Site global id to country code.</summary>
@@ -48,6 +69,13 @@ namespace Marketplace
             SiteCountries = data.Elements("site").ToDictionary(s => (string)s.Attribute("globalId"), s => (string)s.Attribute("country"));
             PostalCodes = data.Elements("postalCode").ToDictionary(p => (string)p.Attribute("country"), p => new Regex((string)p.Attribute("pattern")));
             Configuration = data.Element("configuration");
+            DateTime started = DateTime.UtcNow + ClockOffset;
+            Items = data.Elements("item").Select(i => new Item
+            {
+                Data = i,
+                Start = started.AddHours((double)i.Attribute("start")),
+                End = started.AddHours((double)i.Attribute("end"))
+            }).ToList();
             Tokens = new Dictionary<string, User>();
             TrackingSessions = new List<XElement>();
             RoverCookies = new Dictionary<string, string>();
@@ -65,6 +93,11 @@ namespace Marketplace
         {
             User user;
             return token != null && Tokens.TryGetValue(token, out user) ? user : null;
+        }
+
+        public Item FindItem(string id)
+        {
+            return Items.FirstOrDefault(i => i.Id == id);
         }
 
         public bool IsPostalCodeOf(string country, string postalCode)

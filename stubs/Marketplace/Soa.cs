@@ -80,20 +80,6 @@ namespace Marketplace
                         .Select(f => new XElement(ns + f, (string)a.Attribute(f)))))));
         }
 
-        private Reply FindItemsAdvanced(Call call, XNamespace ns)
-        {
-            string country;
-            State.SiteCountries.TryGetValue(call.Header("X-EBAY-SOA-GLOBAL-ID") ?? "", out country);
-            string postalCode = (string)call.Body.Element(ns + "buyerPostalCode");
-            if (postalCode != null && !State.IsPostalCodeOf(country, postalCode))
-                return SoaError(ns, "findItemsAdvanced", "18", "Request", "Invalid postal code for the site.", "Marketplace", "Search");
-            return SoaReply(ns, "findItemsAdvanced",
-                new XElement(ns + "searchResult", new XAttribute("count", 0)),
-                new XElement(ns + "paginationOutput",
-                    new XElement(ns + "pageNumber", 1), new XElement(ns + "entriesPerPage", 0),
-                    new XElement(ns + "totalPages", 0), new XElement(ns + "totalEntries", 0)));
-        }
-
         private Reply GetConfiguration(Call call, XNamespace ns)
         {
             return SoaReply(ns, "getConfiguration",

@@ -3,6 +3,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
+using eBay.Common.eBay.API.Services;
+using eBay.Common.eBay.API.Services.Base;
 using eBay.Common.eBay;
 using eBay.Common.eBay.API.Support;
 using Marketplace;
@@ -43,6 +46,15 @@ namespace BackEnd.Tests
 
         public static void Start()
         {
+        }
+
+        /// <summary>Sends a request as the app does and waits for its reply.</summary>
+        public static T Send<T>(ApiRequest request) where T : ApiResponse
+        {
+            var reply = new TaskCompletionSource<ApiResponse>();
+            EbayConnector.SendRequestOnThread(request, r => reply.TrySetResult(r), null);
+            Assert.True(reply.Task.Wait(10000));
+            return Assert.IsAssignableFrom<T>(reply.Task.Result);
         }
 
         /// <summary>Waits up to ten seconds for the condition.</summary>
