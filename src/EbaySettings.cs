@@ -67,6 +67,9 @@ namespace eBay.Common.eBay
         public string ApplicationVersion { get; set; }
 
         [DataMember]
+        public string DealBlastFeedUrl { get; set; }
+
+        [DataMember]
         public List<EbaySite> Sites { get; set; }
 
         [DataMember]

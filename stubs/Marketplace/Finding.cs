@@ -40,6 +40,11 @@ namespace Marketplace
             Func<string, bool> on = name => filters.ContainsKey(name) && filters[name].Contains("true");
             string[] words = ((string)request.Element(ns + "keywords") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string category = (string)request.Element(ns + "categoryId");
+            if (words.Length > 0)
+            {
+                var key = Tuple.Create(site, string.Join(" ", words).ToLowerInvariant());
+                State.Searches[key] = State.Searches.GetValueOrDefault(key) + 1;
+            }
 
             IEnumerable<MarketplaceState.Item> found = State.Items.Where(i => i.Site == site && i.End > Now && i.Start <= Now
                 && words.All(w => i.Title.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0)

@@ -61,6 +61,7 @@ namespace Marketplace
         {
             public HttpListenerRequest Http;
             public string Service;
+            public string[] Path;
             public XElement Body;
             public bool Soap;
             public string Header(string name) { return Http.Headers[name]; }
@@ -82,7 +83,8 @@ namespace Marketplace
             try
             {
                 var call = new Call { Http = context.Request };
-                call.Service = context.Request.Url.AbsolutePath.Trim('/').Split('/')[0];
+                call.Path = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+                call.Service = call.Path[0];
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 if (body.Length > 0)
                 {
@@ -132,6 +134,14 @@ namespace Marketplace
                 case "configuration":
                 case "tracking":
                     return Soa(call, call.Header("X-EBAY-SOA-OPERATION-NAME"));
+                case "autocomplete":
+                    return Autocomplete(call.Path);
+                case "deals":
+                    return DealFeed(call.Path);
+                case "dealblast":
+                    return DealBlast();
+                case "dealfinder":
+                    return DealFinder(call.Http.QueryString);
                 default:
                     return null;
             }

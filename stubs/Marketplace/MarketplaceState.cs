@@ -13,6 +13,7 @@ namespace Marketplace
     {
         public class User
         {
+            public XElement Data;
             public string Id;
             public string Password;
             public string Uid;
@@ -46,6 +47,11 @@ namespace Marketplace
         public Dictionary<string, User> Tokens { get; private set; }
         /// <summary>Site global id to country code.</summary>
         public Dictionary<string, string> SiteCountries { get; private set; }
+        /// <summary>The sites: name and number (as in feed URLs), global id and country.</summary>
+        public List<XElement> Sites { get; private set; }
+        /// <summary>How often each site's keywords were searched.</summary>
+        public Dictionary<Tuple<string, string>, int> Searches { get; private set; }
+        public List<XElement> Deals { get; private set; }
         public Dictionary<string, Regex> PostalCodes { get; private set; }
         public XElement Configuration { get; private set; }
         public TimeSpan ClockOffset { get; private set; }
@@ -59,6 +65,7 @@ namespace Marketplace
             ClockOffset = TimeSpan.FromMinutes((double)data.Attribute("clockOffsetMinutes"));
             Users = data.Elements("user").Select(u => new User
             {
+                Data = u,
                 Id = (string)u.Attribute("id"),
                 Password = (string)u.Attribute("password"),
                 Uid = (string)u.Attribute("uid"),
@@ -67,6 +74,9 @@ namespace Marketplace
                 Addresses = u.Elements("address").ToList()
             }).ToDictionary(u => u.Id.ToLowerInvariant());
             SiteCountries = data.Elements("site").ToDictionary(s => (string)s.Attribute("globalId"), s => (string)s.Attribute("country"));
+            Sites = data.Elements("site").ToList();
+            Searches = data.Elements("search").ToDictionary(s => Tuple.Create((string)s.Attribute("site"), (string)s.Attribute("keywords")), s => (int)s.Attribute("count"));
+            Deals = data.Elements("deal").ToList();
             PostalCodes = data.Elements("postalCode").ToDictionary(p => (string)p.Attribute("country"), p => new Regex((string)p.Attribute("pattern")));
             Configuration = data.Element("configuration");
             DateTime started = DateTime.UtcNow + ClockOffset;
@@ -93,6 +103,13 @@ namespace Marketplace
         {
             User user;
             return token != null && Tokens.TryGetValue(token, out user) ? user : null;
+        }
+
+        /// <summary>The global id of the site whose attribute has that value, or null.</summary>
+        public string SiteGlobalId(string attribute, string value)
+        {
+            XElement site = Sites.FirstOrDefault(s => (string)s.Attribute(attribute) == value);
+            return site == null ? null : (string)site.Attribute("globalId");
         }
 
         public Item FindItem(string id)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -34,7 +35,7 @@ namespace BackEnd.Tests
 
             var settings = EbaySettings.InstanceCreator();
             string host = "127.0.0.1:" + port;
-            foreach (var property in typeof(ApiSettings).GetProperties())
+            foreach (var property in typeof(EbaySettings).GetProperties().Where(p => p.CanWrite))
             {
                 var url = property.GetValue(settings) as string;
                 if (url != null)

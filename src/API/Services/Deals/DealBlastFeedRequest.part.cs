@@ -6,7 +6,7 @@ using eBay.Common.Shared.Logging;
 namespace eBay.Common.eBay.API.Services.Deals
 {
     /// <summary>
-    /// Plain GET of the fixed deals XML feed; there is no request body.
+    /// Plain GET of the deals XML feed named in the settings; there is no request body.
     /// </summary>
     public class DealBlastFeedRequest : GenericRequest
     {
@@ -17,7 +17,7 @@ namespace eBay.Common.eBay.API.Services.Deals
 
         internal override string ApiUrl()
         {
-            return "http://deals.ebay.com/feeds/xml";
+            return EbaySettings.Instance.DealBlastFeedUrl;
         }
     }
 }

@@ -58,14 +58,12 @@ namespace eBay.Common.eBay.API.Services.Deals
                 // Populate some basic info, optional values are ignored.
                 deal.GalleryURL = item.GetChildString("GalleryURL");
 
-                // Price lookups use serviceNS, but the other children use unqualified names, so
-                // the two kinds only match in different namespaces.
-                deal.CurrentPrice = new AmountType(item.GetChildDouble(serviceNS + "CurrentPrice"), currencyId);
+                deal.CurrentPrice = new AmountType(item.GetChildDouble("CurrentPrice"), currencyId);
 
                 deal.ItemName = item.GetChildString("ItemName");
 
                 deal.IsTopRatedSeller = item.GetChildBool("TopRatedSeller");
-                deal.ShippingCost = new AmountType(item.GetChildDouble(serviceNS + "ShippingServiceCost"), currencyId);
+                deal.ShippingCost = new AmountType(item.GetChildDouble("ShippingServiceCost"), currencyId);
 
                 deal.HasFreeShipping = item.GetChildBool("HasFreeShipping");
                 deal.PositiveFeedbackPercent = item.GetChildDouble("PositiveFeedbackPercent");
@@ -77,8 +75,7 @@ namespace eBay.Common.eBay.API.Services.Deals
                 deal.MerchantName = item.GetChildString("Merchant");
 
                 deal.MerchantPrice = new AmountType(item.GetChildDouble("MerchantPrice"), currencyId);
-                // Score is read from the MerchantPrice child, with -1 when absent.
-                deal.Score = item.GetChildInteger("MerchantPrice", -1);
+                deal.Score = item.GetChildInteger("Score", -1);
 
                 deals.Add(deal);             
             }
