@@ -43,6 +43,35 @@ namespace Marketplace
 
         public List<Item> Items { get; private set; }
 
+        /// <summary>A bid, a best offer or a purchase (transaction) on an item.</summary>
+        public class Deal
+        {
+            public string Id;
+            public Item Item;
+            public User Buyer;
+            public decimal Amount;
+            public int Quantity;
+            public string Status;
+            public string Message;
+            public DateTime Time;
+        }
+
+        public List<Deal> Bids { get; private set; }
+        public List<Deal> Offers { get; private set; }
+        public List<Deal> Transactions { get; private set; }
+        private int _lastId = 1000;
+
+        public string NextId(string prefix)
+        {
+            return prefix + (++_lastId);
+        }
+
+        /// <summary>The highest bid on the item, or null.</summary>
+        public Deal HighBid(Item item)
+        {
+            return Bids.Where(b => b.Item == item).OrderByDescending(b => b.Amount).ThenBy(b => b.Time).FirstOrDefault();
+        }
+
         public Dictionary<string, User> Users { get; private set; }
         public Dictionary<string, User> Tokens { get; private set; }
         /// <summary>Site global id to country code.</summary>
@@ -52,6 +81,7 @@ namespace Marketplace
         /// <summary>How often each site's keywords were searched.</summary>
         public Dictionary<Tuple<string, string>, int> Searches { get; private set; }
         public List<XElement> Deals { get; private set; }
+        public List<XElement> ShippingServices { get; private set; }
         public Dictionary<string, Regex> PostalCodes { get; private set; }
         public XElement Configuration { get; private set; }
         public TimeSpan ClockOffset { get; private set; }
@@ -77,6 +107,7 @@ namespace Marketplace
             Sites = data.Elements("site").ToList();
             Searches = data.Elements("search").ToDictionary(s => Tuple.Create((string)s.Attribute("site"), (string)s.Attribute("keywords")), s => (int)s.Attribute("count"));
             Deals = data.Elements("deal").ToList();
+            ShippingServices = data.Elements("shippingService").ToList();
             PostalCodes = data.Elements("postalCode").ToDictionary(p => (string)p.Attribute("country"), p => new Regex((string)p.Attribute("pattern")));
             Configuration = data.Element("configuration");
             DateTime started = DateTime.UtcNow + ClockOffset;
@@ -87,6 +118,9 @@ namespace Marketplace
                 End = started.AddHours((double)i.Attribute("end"))
             }).ToList();
             Tokens = new Dictionary<string, User>();
+            Bids = new List<Deal>();
+            Offers = new List<Deal>();
+            Transactions = new List<Deal>();
             TrackingSessions = new List<XElement>();
             RoverCookies = new Dictionary<string, string>();
         }

@@ -20,6 +20,10 @@ namespace Marketplace
                     return FindPopularItems(call, site);
                 case "GetMultipleItems":
                     return GetMultipleItems(call);
+                case "GetSingleItem":
+                case "GetItemStatus":
+                case "GetShippingCosts":
+                    return ShoppingItemCall(call, callName);
                 default:
                     return TradingError(callName, 1, "Unsupported call " + callName + ".");
             }

@@ -10,15 +10,34 @@ namespace Marketplace
         public const int kNoToken = 930;
         public const int kInvalidToken = 21916984;
 
+        /// <summary>Trading's error code for an item id that names no item.</summary>
+        public const int kNoItem = 17;
+
         private Reply Trading(Call call, string callName)
         {
             MarketplaceState.User user = State.UserOfToken(call.Header("X-EBAY-API-IAF-TOKEN"));
-            if (user == null)
+            if (user == null && callName != "GeteBayDetails" && callName != "GetItem")
                 return TradingError(callName, call.Header("X-EBAY-API-IAF-TOKEN") == null ? kNoToken : kInvalidToken, "The authentication token is not valid.");
+            if (callName == "GetUser")
+                return GetUser(user);
+            if (callName == "GeteBayDetails")
+                return GetEbayDetails(call);
+            string itemId = (string)call.Body.Element(Urn + "ItemID");
+            MarketplaceState.Item item = itemId == null ? null : State.FindItem(itemId);
+            if (itemId != null && item == null)
+                return TradingError(callName, kNoItem, "Item \"" + itemId + "\" is invalid, not activated, or no longer in our database.", itemId);
             switch (callName)
             {
-                case "GetUser":
-                    return GetUser(user);
+                case "GetItem":
+                    return new Reply { Xml = UrnResponse(callName, "Success", ItemNode(item, true)) };
+                case "PlaceOffer":
+                    return PlaceOffer(call, user, item);
+                case "GetAllBidders":
+                    return GetAllBidders(item);
+                case "GetBestOffers":
+                    return GetBestOffers(user, item);
+                case "GetItemTransactions":
+                    return GetItemTransactions(call, item);
                 default:
                     return TradingError(callName, 2, "Unsupported call " + callName + ".");
             }

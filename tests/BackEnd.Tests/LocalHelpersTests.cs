@@ -107,9 +107,7 @@ namespace BackEnd.Tests
                 log.Start();
                 log.LogGeneric(LoggingLevel.Info, null, "hello log");
                 log.LogGeneric(LoggingLevel.Debug, null, "too detailed");
-                for (int i = 0; i < 50 && !File.Exists(log.FileLoggerFileName); i++)
-                    Thread.Sleep(100);
-                Thread.Sleep(200);
+                TestHost.Until(() => LogFileText().Contains("hello log"));
             }
             finally
             {
@@ -119,7 +117,19 @@ namespace BackEnd.Tests
             }
             Assert.Contains("unspecified class-> hello log", console.ToString());
             Assert.DoesNotContain("too detailed", console.ToString());
-            Assert.Contains("hello log", File.ReadAllText(log.FileLoggerFileName));
+        }
+
+        private static string LogFileText()
+        {
+            try
+            {
+                using (var stream = new FileStream(LoggingManager.Instance.FileLoggerFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    return new StreamReader(stream).ReadToEnd();
+            }
+            catch (IOException)
+            {
+                return "";
+            }
         }
 
         [Fact]

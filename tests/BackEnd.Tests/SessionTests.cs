@@ -36,14 +36,6 @@ namespace BackEnd.Tests
             return prefs;
         }
 
-        /// <summary>Signs in and waits until both locations are known and checked.</summary>
-        private static void SignIn(string user, string password)
-        {
-            Users.SignIn(user, password);
-            TestHost.Until(() => Users.IsSignedIn && EbaySettings.Instance.UserLocation.LocationFromAddressBook != null
-                && EbaySettings.Instance.UserLocation.LocationFromTrading != null);
-        }
-
         [Fact]
         public async Task SignInFillsTheUserAndSignOutClearsIt()
         {
@@ -56,7 +48,7 @@ namespace BackEnd.Tests
             EbayEvents.SignedOut += onSignedOut;
             try
             {
-                SignIn("Alice", "alice-pass");
+                TestHost.SignIn("Alice", "alice-pass");
                 TestHost.Until(() => ready);
                 Assert.True(signedIn);
                 Assert.Equal("alice", Users.CurrentEbayUser.Username);
@@ -125,7 +117,7 @@ namespace BackEnd.Tests
         [Fact]
         public void AStartWithASavedTokenRestoresTheSession()
         {
-            SignIn("bob", "bob-pass");
+            TestHost.SignIn("bob", "bob-pass");
             bool signedIn = false;
             EventHandler<EventArgs> onSignedIn = (s, e) => signedIn = true;
             EbayEvents.SignedIn += onSignedIn;
@@ -147,7 +139,7 @@ namespace BackEnd.Tests
         [Fact]
         public void AnInvalidPostalCodeIsNotUsedForSearch()
         {
-            SignIn("dave", "dave-pass");
+            TestHost.SignIn("dave", "dave-pass");
             TestHost.Until(() => !EbaySettings.Instance.UserLocation.LocationFromTrading.TestedForSearch
                 && !EbaySettings.Instance.UserLocation.LocationFromAddressBook.TestedForSearch);
             Assert.False(EbaySettings.Instance.UserLocation.IsPostalCodeTestedForSearch);
@@ -156,7 +148,7 @@ namespace BackEnd.Tests
         [Fact]
         public void ASiteChangeChecksThePostalCodeForTheNewSite()
         {
-            SignIn("alice", "alice-pass");
+            TestHost.SignIn("alice", "alice-pass");
             TestHost.Until(() => EbaySettings.Instance.UserLocation.IsPostalCodeTestedForSearch);
             EbaySettings.Instance.CurrentSiteId = EbaySiteId.UK;
             Assert.False(EbaySettings.Instance.UserLocation.IsPostalCodeTestedForSearch);

@@ -9,6 +9,7 @@ using eBay.Common.eBay.API.Services;
 using eBay.Common.eBay.API.Services.Base;
 using eBay.Common.eBay;
 using eBay.Common.eBay.API.Support;
+using eBay.Common.eBay.DataManagers;
 using Marketplace;
 using Windows.Storage;
 using Xunit;
@@ -56,6 +57,18 @@ namespace BackEnd.Tests
             EbayConnector.SendRequestOnThread(request, r => reply.TrySetResult(r), null);
             Assert.True(reply.Task.Wait(10000));
             return Assert.IsAssignableFrom<T>(reply.Task.Result);
+        }
+
+        /// <summary>Signs in as the user (signing out another first) and waits until the location is known.</summary>
+        public static void SignIn(string user, string password)
+        {
+            var users = SignedInUserManager.Instance;
+            if (users.IsSignedIn && users.CurrentUserName == user)
+                return;
+            users.SignOut();
+            users.SignIn(user, password);
+            Until(() => users.IsSignedIn && EbaySettings.Instance.UserLocation.LocationFromAddressBook != null
+                && EbaySettings.Instance.UserLocation.LocationFromTrading != null);
         }
 
         /// <summary>Waits up to ten seconds for the condition.</summary>
