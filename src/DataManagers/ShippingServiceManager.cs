@@ -310,27 +310,32 @@ namespace eBay.Common.eBay.DataManagers
             if (apiResponse == null)
                 return;
 
-            if (_shippingServiceNameDict == null)
-                _shippingServiceNameDict = new Dictionary<string, Dictionary<string, string>>();
-
-            var ebayDetailsRequest = apiResponse.Request as GetEbayDetailsRequest;
-            var ebayDetailsResponse = apiResponse as GetEbayDetailsResponse;
-            // Keys are the numeric site id as text, so site 3 is stored under "3". The lookups
-            // build the key the same way. Add throws if a key is already there, for example when a
-            // rebuild starts before the reply for the same site has arrived.
-            var siteIdString = string.Format("{0}", (int)ebayDetailsRequest.OverrideSiteId);
-            if (ebayDetailsResponse.ShippingServiceDictionary != null)
-                _shippingServiceNameDict.Add(siteIdString, ebayDetailsResponse.ShippingServiceDictionary);
-
-            // Each site sends one reply, and every reply counts here, including one with no
-            // service table. The file is saved once the count reaches zero. A null response
-            // returns above without counting, so in that case no save happens.
-            _expectedResponsesLeft--;
-            if (_expectedResponsesLeft <= 0)
+            // Replies arrive on several threads at once, so the table and the count are changed
+            // under a lock.
+            lock (this)
             {
-                // The save runs detached and is not awaited, so any failure in it is not seen
-                // here.
-                Task.Run(() => { return SaveShippingServiceDataAsync(); });
+                if (_shippingServiceNameDict == null)
+                    _shippingServiceNameDict = new Dictionary<string, Dictionary<string, string>>();
+
+                var ebayDetailsRequest = apiResponse.Request as GetEbayDetailsRequest;
+                var ebayDetailsResponse = apiResponse as GetEbayDetailsResponse;
+                // Keys are the numeric site id as text, so site 3 is stored under "3". The lookups
+                // build the key the same way. Add throws if a key is already there, for example when a
+                // rebuild starts before the reply for the same site has arrived.
+                var siteIdString = string.Format("{0}", (int)ebayDetailsRequest.OverrideSiteId);
+                if (ebayDetailsResponse.ShippingServiceDictionary != null)
+                    _shippingServiceNameDict.Add(siteIdString, ebayDetailsResponse.ShippingServiceDictionary);
+
+                // Each site sends one reply, and every reply counts here, including one with no
+                // service table. The file is saved once the count reaches zero. A null response
+                // returns above without counting, so in that case no save happens.
+                _expectedResponsesLeft--;
+                if (_expectedResponsesLeft <= 0)
+                {
+                    // The save runs detached and is not awaited, so any failure in it is not seen
+                    // here.
+                    Task.Run(() => { return SaveShippingServiceDataAsync(); });
+                }
             }
         }
 

@@ -20,6 +20,8 @@ namespace Marketplace
                     return FindPopularItems(call, site);
                 case "GetMultipleItems":
                     return GetMultipleItems(call);
+                case "GetUserProfile":
+                    return GetUserProfile(call);
                 case "GetSingleItem":
                 case "GetItemStatus":
                 case "GetShippingCosts":
@@ -66,6 +68,33 @@ namespace Marketplace
                     new XElement(Urn + "ShippingCostSummary",
                         new XElement(Urn + "ShippingServiceCost", new XAttribute("currencyID", i.Currency), Money(i.Shipping)),
                         new XElement(Urn + "ShippingType", i["shippingType"]))))))
+            };
+        }
+
+        /// <summary>A member's profile and feedback history from the data file.</summary>
+        private Reply GetUserProfile(Call call)
+        {
+            string id = ((string)call.Body.Element(Urn + "UserID") ?? "").ToLowerInvariant();
+            MarketplaceState.User user;
+            if (!State.Users.TryGetValue(id, out user))
+                return TradingError("GetUserProfile", 11, "Invalid user ID.", id);
+            XElement data = user.Data;
+            return new Reply
+            {
+                Xml = UrnResponse("GetUserProfile", "Success",
+                    new XElement(Urn + "User",
+                        new XElement(Urn + "UserID", user.Id),
+                        new XElement(Urn + "FeedbackScore", (string)data.Attribute("feedbackScore")),
+                        new XElement(Urn + "PositiveFeedbackPercent", (string)data.Attribute("feedbackPercent") ?? "0"),
+                        new XElement(Urn + "RegistrationDate", (string)data.Attribute("registered") + "T00:00:00.000Z"),
+                        new XElement(Urn + "RegistrationSite", (string)user.Registration.Attribute("country")),
+                        new XElement(Urn + "NewUser", (int)data.Attribute("feedbackScore") < 10 ? "true" : "false"),
+                        new XElement(Urn + "TopRatedSeller", State.Items.Any(i => i.Seller == user.Id && i.Flag("topRated")) ? "true" : "false"),
+                        new XElement(Urn + "MyWorldSmallImage", "http://127.0.0.1/members/" + user.Id + "/small.jpg")),
+                    new XElement(Urn + "FeedbackHistory", new[] { "Positive", "Neutral", "Negative" }.SelectMany(kind =>
+                        data.Elements("feedback").Select(f => new XElement(Urn + (kind + "FeedbackPeriods"),
+                            new XElement(Urn + "PeriodInDays", (string)f.Attribute("days")),
+                            new XElement(Urn + "Count", (string)f.Attribute(kind.ToLowerInvariant())))))))
             };
         }
 
