@@ -134,6 +134,8 @@ namespace Marketplace
                 case "configuration":
                 case "tracking":
                     return Soa(call, call.Header("X-EBAY-SOA-OPERATION-NAME"));
+                case "commonmobileapp":
+                    return call.Body.Name.LocalName == "getItemIncentivesRequest" ? GetItemIncentives(call) : null;
                 case "autocomplete":
                     return Autocomplete(call.Path);
                 case "deals":

@@ -1,6 +1,7 @@
 using System.Linq;
 using eBay.Common.eBay;
 using eBay.Common.eBay.API.Models;
+using eBay.Common.eBay.API.Services.CommonMobileApp;
 using eBay.Common.eBay.API.Services.Shopping;
 using eBay.Common.eBay.API.Services.Trading;
 using eBay.Common.eBay.DataManagers;
@@ -45,6 +46,10 @@ namespace BackEnd.Tests
             var costs = TestHost.Send<GetShippingCostsResponse>(new GetShippingCostsRequest("110004"));
             Assert.True(costs.UpdateItem(ref item));
             Assert.Equal(15.00, item.ShippingServiceOptions.Single().ShippingServiceCost.Value);
+
+            var rewards = TestHost.Send<GetItemIncentivesResponse>(new GetItemIncentivesRequest { ItemId = "110004", Quantity = 2 });
+            Assert.Equal(3.20, rewards.RewardsAmount);
+            Assert.False(TestHost.Send<GetItemIncentivesResponse>(new GetItemIncentivesRequest { ItemId = "999" }).Success());
 
             var unknown = TestHost.Send<GetSingleItemResponse>(new GetSingleItemRequest("999"));
             Assert.False(unknown.Success());
