@@ -510,19 +510,18 @@ namespace eBay.Common.eBay.DataManagers
                 {
                     if (_activeWatchList != null && _activeWatchList.Count > 0)
                     {
-                        DateTime now = TimeManager.Instance.GetEbayLocalTimeUtcNow().Date;
+                        DateTime now = TimeManager.Instance.GetEbayLocalTimeUtcNow();
 
                         foreach (MyEbayItem item in _activeWatchList)
                         {
                             if (!item.IsEnded)
                             {
-                            // End time is computed from midnight, not from now; for example, 5
-                            // hours left gives 05:00 today and counts as today, while 30 hours
-                            // left gives tomorrow.
+                            // End time is computed from now; an end before midnight counts as
+                            // today.
                             DateTime endTime = now.Add(item.TimeLeft);
                             DateTime tempTime = endTime.Date;
 
-                            if (tempTime == now)
+                            if (tempTime == now.Date)
                             {
                                 count++;
                             }

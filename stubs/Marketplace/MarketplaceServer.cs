@@ -133,6 +133,7 @@ namespace Marketplace
                 case "finding":
                 case "configuration":
                 case "tracking":
+                case "myebayapplication":
                     return Soa(call, call.Header("X-EBAY-SOA-OPERATION-NAME"));
                 case "commonmobileapp":
                     return call.Body.Name.LocalName == "getItemIncentivesRequest" ? GetItemIncentives(call) : null;

@@ -19,6 +19,10 @@ namespace Marketplace
             public string Uid;
             public bool StoreOwner;
             public XElement Registration;
+            /// <summary>Watched item ids, and ids taken off the won and lost lists.</summary>
+            public HashSet<string> Watching = new HashSet<string>();
+            public HashSet<string> HiddenWon = new HashSet<string>();
+            public HashSet<string> HiddenLost = new HashSet<string>();
             public List<XElement> Addresses;
         }
 
@@ -118,7 +122,11 @@ namespace Marketplace
                 End = started.AddHours((double)i.Attribute("end"))
             }).ToList();
             Tokens = new Dictionary<string, User>();
-            Bids = new List<Deal>();
+            Bids = data.Elements("bid").Select(b => new Deal
+            {
+                Id = NextId("BID"), Item = FindItem((string)b.Attribute("item")), Buyer = Users[(string)b.Attribute("user")],
+                Amount = (decimal)b.Attribute("amount"), Quantity = 1, Time = started
+            }).ToList();
             Offers = new List<Deal>();
             Transactions = new List<Deal>();
             TrackingSessions = new List<XElement>();

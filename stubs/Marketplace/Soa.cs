@@ -26,6 +26,9 @@ namespace Marketplace
                     return GetConfiguration(call, ns);
                 case "trackEvent":
                     return TrackEvent(call, ns);
+                case "removeFromWonList":
+                case "removeFromDidntWinList":
+                    return HideFromList(call, ns, operation);
                 default:
                     return SoaError(ns, operation, "1", "System", "Unsupported operation " + operation + ".");
             }
@@ -71,7 +74,7 @@ namespace Marketplace
         {
             MarketplaceState.User user = SoaUser(call);
             if (user == null)
-                return SoaError(ns, "getAddresses", "11002", "Request", "The IAF token is not valid.", "Security");
+                return SoaError(ns, "getAddresses", kBadToken, "Request", "The IAF token is not valid.", "Security");
             return SoaReply(ns, "getAddresses", user.Addresses.Select(a => new XElement(ns + "userAddress",
                 new XElement(ns + "addressId", (string)a.Attribute("id")),
                 new XElement(ns + "addressStatus", (string)a.Attribute("status")),

@@ -22,6 +22,10 @@ namespace Marketplace
                 return GetUser(user);
             if (callName == "GeteBayDetails")
                 return GetEbayDetails(call);
+            if (callName == "GetMyeBayBuying")
+                return GetMyEbayBuying(call, user);
+            if (callName == "AddToWatchList" || callName == "RemoveFromWatchList")
+                return ChangeWatchList(call, user, callName);
             string itemId = (string)call.Body.Element(Urn + "ItemID");
             MarketplaceState.Item item = itemId == null ? null : State.FindItem(itemId);
             if (itemId != null && item == null)

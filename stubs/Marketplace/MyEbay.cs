@@ -1,0 +1,92 @@
+// Stand-in for the marketplace's My eBay calls: the watch list (Trading AddToWatchList,
+// RemoveFromWatchList), the buying lists (Trading GetMyeBayBuying) computed from what the user
+// watched, bid on, offered and bought, and the removals from the won and lost lists (SOA
+// MyEbayApplicationService).
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Marketplace
+{
+    public partial class MarketplaceServer
+    {
+        /// <summary>SOA security error for a missing or unknown token.</summary>
+        public const string kBadToken = "11002";
+
+        private Reply ChangeWatchList(Call call, MarketplaceState.User user, string callName)
+        {
+            var ids = call.Body.Elements(Urn + "ItemID").Select(e => e.Value).ToList();
+            string unknown = ids.FirstOrDefault(id => State.FindItem(id) == null);
+            if (unknown != null)
+                return TradingError(callName, kNoItem, "Item \"" + unknown + "\" is invalid.", unknown);
+            foreach (string id in ids)
+            {
+                bool changed = callName == "AddToWatchList" ? user.Watching.Add(id) : user.Watching.Remove(id);
+                if (!changed)
+                    return TradingError(callName, callName == "AddToWatchList" ? 21003 : 21002,
+                        callName == "AddToWatchList" ? "The item is already in the watch list." : "The item is not in the watch list.", id);
+            }
+            return new Reply { Xml = UrnResponse(callName, "Success", new XElement(Urn + "WatchListCount", user.Watching.Count)) };
+        }
+
+        private bool BidOn(MarketplaceState.User user, MarketplaceState.Item item)
+        {
+            return State.Bids.Any(b => b.Item == item && b.Buyer == user);
+        }
+
+        private bool Won(MarketplaceState.User user, MarketplaceState.Item item)
+        {
+            var high = State.HighBid(item);
+            return State.Transactions.Any(t => t.Item == item && t.Buyer == user) || (item.End <= Now && high != null && high.Buyer == user);
+        }
+
+        /// <summary>Each asked list, paged as asked, with the buying summary counts.</summary>
+        private Reply GetMyEbayBuying(Call call, MarketplaceState.User user)
+        {
+            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Item>>
+            {
+                { "WatchList", State.Items.Where(i => user.Watching.Contains(i.Id)).OrderBy(i => i.End) },
+                { "BidList", State.Items.Where(i => i.End > Now && BidOn(user, i)).OrderBy(i => i.End) },
+                { "BestOfferList", State.Items.Where(i => i.End > Now && State.Offers.Any(o => o.Item == i && o.Buyer == user)).OrderBy(i => i.End) },
+                { "WonList", State.Items.Where(i => Won(user, i) && !user.HiddenWon.Contains(i.Id)) },
+                { "LostList", State.Items.Where(i => i.End <= Now && BidOn(user, i) && !Won(user, i) && !user.HiddenLost.Contains(i.Id)) }
+            };
+            var content = new List<XElement>();
+            foreach (var list in lists)
+            {
+                XElement asked = call.Body.Element(Urn + list.Key);
+                if (asked == null || (string)asked.Element(Urn + "Include") == "false")
+                    continue;
+                XElement paging = asked.Element(Urn + "Pagination");
+                int perPage = (int?)paging?.Element(Urn + "EntriesPerPage") ?? 25;
+                int page = (int?)paging?.Element(Urn + "PageNumber") ?? 1;
+                var all = list.Value.ToList();
+                content.Add(new XElement(Urn + list.Key,
+                    new XElement(Urn + "ItemArray", all.Skip((page - 1) * perPage).Take(perPage).Select(i =>
+                    {
+                        XElement node = ItemNode(i, true);
+                        node.Add(new XElement(Urn + "ListingDetails", new XElement(Urn + "StartTime", Iso(i.Start)), new XElement(Urn + "EndTime", Iso(i.End))));
+                        return node;
+                    })),
+                    new XElement(Urn + "PaginationResult",
+                        new XElement(Urn + "TotalNumberOfPages", (all.Count + perPage - 1) / perPage),
+                        new XElement(Urn + "TotalNumberOfEntries", all.Count))));
+            }
+            content.Add(new XElement(Urn + "BuyingSummary",
+                new XElement(Urn + "BiddingCount", lists["BidList"].Count()),
+                new XElement(Urn + "WinningCount", lists["BidList"].Count(i => State.HighBid(i).Buyer == user)),
+                new XElement(Urn + "WonCount", lists["WonList"].Count())));
+            return new Reply { Xml = UrnResponse("GetMyeBayBuying", "Success", content) };
+        }
+
+        private Reply HideFromList(Call call, XNamespace ns, string operation)
+        {
+            MarketplaceState.User user = SoaUser(call);
+            if (user == null)
+                return SoaError(ns, operation, kBadToken, "Request", "The IAF token is not valid.", "Security");
+            foreach (XElement id in call.Body.Elements(ns + "itemID"))
+                (operation == "removeFromWonList" ? user.HiddenWon : user.HiddenLost).Add(id.Value);
+            return SoaReply(ns, operation);
+        }
+    }
+}
