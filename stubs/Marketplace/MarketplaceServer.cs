@@ -131,6 +131,7 @@ namespace Marketplace
                 case "authentication":
                 case "addressbook":
                 case "finding":
+                case "findinguser":
                 case "configuration":
                 case "tracking":
                 case "myebayapplication":

@@ -23,6 +23,8 @@ namespace Marketplace
             public HashSet<string> Watching = new HashSet<string>();
             public HashSet<string> HiddenWon = new HashSet<string>();
             public HashSet<string> HiddenLost = new HashSet<string>();
+            /// <summary>Saved searches: id, name, emailMe and created attributes around the search request.</summary>
+            public List<XElement> Searches = new List<XElement>();
             public List<XElement> Addresses;
         }
 

@@ -1,7 +1,9 @@
 // Stand-in for the marketplace's My eBay calls: the watch list (Trading AddToWatchList,
 // RemoveFromWatchList), the buying lists (Trading GetMyeBayBuying) computed from what the user
-// watched, bid on, offered and bought, and the removals from the won and lost lists (SOA
+// watched, bid on, offered and bought, the selling lists (Trading GetMyeBaySelling) of the user's
+// own items, and the removals from the won and lost lists (SOA
 // MyEbayApplicationService).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -51,6 +53,19 @@ namespace Marketplace
                 { "WonList", State.Items.Where(i => Won(user, i) && !user.HiddenWon.Contains(i.Id)) },
                 { "LostList", State.Items.Where(i => i.End <= Now && BidOn(user, i) && !Won(user, i) && !user.HiddenLost.Contains(i.Id)) }
             };
+            var content = ListNodes(call, lists);
+            if (call.Body.Element(Urn + "FavoriteSearches") != null)
+                content.Add(new XElement(Urn + "FavoriteSearches", user.Searches.Select(FavoriteSearch)));
+            content.Add(new XElement(Urn + "BuyingSummary",
+                new XElement(Urn + "BiddingCount", lists["BidList"].Count()),
+                new XElement(Urn + "WinningCount", lists["BidList"].Count(i => State.HighBid(i).Buyer == user)),
+                new XElement(Urn + "WonCount", lists["WonList"].Count())));
+            return new Reply { Xml = UrnResponse("GetMyeBayBuying", "Success", content) };
+        }
+
+        /// <summary>Each list the request asks for, paged as asked.</summary>
+        private List<XElement> ListNodes(Call call, Dictionary<string, IEnumerable<MarketplaceState.Item>> lists)
+        {
             var content = new List<XElement>();
             foreach (var list in lists)
             {
@@ -72,11 +87,28 @@ namespace Marketplace
                         new XElement(Urn + "TotalNumberOfPages", (all.Count + perPage - 1) / perPage),
                         new XElement(Urn + "TotalNumberOfEntries", all.Count))));
             }
-            content.Add(new XElement(Urn + "BuyingSummary",
-                new XElement(Urn + "BiddingCount", lists["BidList"].Count()),
-                new XElement(Urn + "WinningCount", lists["BidList"].Count(i => State.HighBid(i).Buyer == user)),
-                new XElement(Urn + "WonCount", lists["WonList"].Count())));
-            return new Reply { Xml = UrnResponse("GetMyeBayBuying", "Success", content) };
+            return content;
+        }
+
+        private Reply GetMyEbaySelling(Call call, MarketplaceState.User user)
+        {
+            var own = State.Items.Where(i => i.Seller == user.Id).ToList();
+            Func<MarketplaceState.Item, bool> sold = i => State.Transactions.Any(t => t.Item == i) || (i.End <= Now && State.HighBid(i) != null);
+            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Item>>
+            {
+                { "ActiveList", own.Where(i => i.Start <= Now && i.End > Now).OrderBy(i => i.End) },
+                { "ScheduledList", own.Where(i => i.Start > Now) },
+                { "SoldList", own.Where(sold) },
+                { "UnsoldList", own.Where(i => i.End <= Now && !sold(i)) }
+            };
+            var content = ListNodes(call, lists);
+            foreach (XElement item in content.Descendants(Urn + "Item"))
+                item.Add(new XElement(Urn + "BestOfferDetails", new XElement(Urn + "BestOfferCount",
+                    State.Offers.Count(o => o.Item.Id == (string)item.Element(Urn + "ItemID") && o.Status == "Pending"))));
+            content.Add(new XElement(Urn + "Summary",
+                new XElement(Urn + "ActiveAuctionCount", lists["ActiveList"].Count()),
+                new XElement(Urn + "TotalSoldCount", State.Transactions.Where(t => t.Item.Seller == user.Id).Sum(t => t.Quantity))));
+            return new Reply { Xml = UrnResponse("GetMyeBaySelling", "Success", content) };
         }
 
         private Reply HideFromList(Call call, XNamespace ns, string operation)

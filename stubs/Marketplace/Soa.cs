@@ -26,6 +26,10 @@ namespace Marketplace
                     return GetConfiguration(call, ns);
                 case "trackEvent":
                     return TrackEvent(call, ns);
+                case "saveFavoriteSearch":
+                case "removeFavoriteSearch":
+                case "retrieveFavoriteSearchWithAttributes":
+                    return SavedSearches(call, ns, operation);
                 case "removeFromWonList":
                 case "removeFromDidntWinList":
                     return HideFromList(call, ns, operation);

@@ -24,6 +24,8 @@ namespace Marketplace
                 return GetEbayDetails(call);
             if (callName == "GetMyeBayBuying")
                 return GetMyEbayBuying(call, user);
+            if (callName == "GetMyeBaySelling")
+                return GetMyEbaySelling(call, user);
             if (callName == "AddToWatchList" || callName == "RemoveFromWatchList")
                 return ChangeWatchList(call, user, callName);
             string itemId = (string)call.Body.Element(Urn + "ItemID");

@@ -33,11 +33,23 @@ namespace BackEnd.Tests
             Assert.Equal(TrackingLevelType.All, dcs.TrackingLevel);
             Assert.Equal("v3", dcs.AutofillVersion);
 
-            typeof(DcsManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            var next = await DcsManager.InstanceCreator();
-            Assert.False(next.HasManagerBeenSuccessful);
-            Assert.True(next.IsDealsEnabled);
-            Assert.Equal("v3", next.AutofillVersion);
+            string url = EbaySettings.Instance.DeviceConfigurationUrl;
+            EbaySettings.Instance.DeviceConfigurationUrl = url + "-offline";
+            DcsManager next;
+            try
+            {
+                typeof(DcsManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                next = await DcsManager.InstanceCreator();
+                TestHost.Until(() => !next.IsDataLoading);
+                Assert.False(next.HasManagerBeenSuccessful);
+                Assert.True(next.IsDealsEnabled);
+                Assert.Equal("v3", next.AutofillVersion);
+            }
+            finally
+            {
+                EbaySettings.Instance.DeviceConfigurationUrl = url;
+            }
+            next.AlarmRangCallback(null);
             TestHost.Until(() => next.HasManagerBeenSuccessful);
         }
 

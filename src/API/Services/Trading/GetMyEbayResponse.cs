@@ -39,6 +39,11 @@ namespace eBay.Common.eBay.API.Services.Trading
                     {
                         item.ListingEndTime = listingDetails.GetChildDateTime(serviceNS + "EndTime");
                     }
+                    XElement bestOfferDetails = itemNode.Element(serviceNS + "BestOfferDetails");
+                    if (bestOfferDetails != null)
+                    {
+                        item.BestOfferSellerCount = bestOfferDetails.GetChildInteger(serviceNS + "BestOfferCount", 0);
+                    }
                     item.ItemOrigin = origin;
                     items.Add(item);
                 }
