@@ -135,6 +135,8 @@ namespace Marketplace
                 case "configuration":
                 case "tracking":
                 case "myebayapplication":
+                case "cart":
+                case "notification":
                     return Soa(call, call.Header("X-EBAY-SOA-OPERATION-NAME"));
                 case "commonmobileapp":
                     return call.Body.Name.LocalName == "getItemIncentivesRequest" ? GetItemIncentives(call) : null;

@@ -65,6 +65,25 @@ namespace Marketplace
         public List<Deal> Bids { get; private set; }
         public List<Deal> Offers { get; private set; }
         public List<Deal> Transactions { get; private set; }
+
+        /// <summary>A checkout cart: one line of one item, its address and chosen shipping.</summary>
+        public class Cart
+        {
+            public string Id;
+            public User Buyer;
+            public Item Item;
+            public int Quantity;
+            public XElement Address;
+            public string Shipping;
+        }
+
+        public Dictionary<string, Cart> Carts { get; private set; } = new Dictionary<string, Cart>();
+
+        /// <summary>Whether the payment stand-in takes payments; it answers unpaid until a test sets this.</summary>
+        public bool PaymentsAuthorized { get; set; }
+
+        /// <summary>Each user's device registrations: device token to active flag and preferences.</summary>
+        public Dictionary<Tuple<string, string>, XElement> Devices { get; private set; } = new Dictionary<Tuple<string, string>, XElement>();
         private int _lastId = 1000;
 
         public string NextId(string prefix)

@@ -30,6 +30,16 @@ namespace Marketplace
                 case "removeFavoriteSearch":
                 case "retrieveFavoriteSearchWithAttributes":
                     return SavedSearches(call, ns, operation);
+                case "createCart":
+                case "setShippingAddress":
+                case "updateCart":
+                case "initPayment":
+                    return CartCall(call, ns, operation);
+                case "activateUserOnDevice":
+                case "deactivateUserOnDevice":
+                case "getDeviceNotificationSubscriptions":
+                case "setDeviceNotificationSubscriptions":
+                    return DeviceNotifications(call, ns, operation);
                 case "removeFromWonList":
                 case "removeFromDidntWinList":
                     return HideFromList(call, ns, operation);

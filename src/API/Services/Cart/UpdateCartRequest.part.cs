@@ -5,7 +5,7 @@ using eBay.Common.eBay.API.Models.Cart;
 namespace eBay.Common.eBay.API.Services.Cart
 {
     /// <summary>
-    /// SOAP request for the updateCart operation; the response type carries no parsed fields.
+    /// SOAP request for the updateCart operation; the response carries the updated cart.
     /// </summary>
     public class UpdateCartRequest : EBayCartRequest
     {

@@ -1,5 +1,6 @@
 #region
 
+using System.Xml.Linq;
 using eBay.Common.eBay.API.Support;
 
 #endregion
@@ -7,12 +8,28 @@ using eBay.Common.eBay.API.Support;
 namespace eBay.Common.eBay.API.Services.Cart
 {
     /// <summary>
-    /// Holds no data; it exists so the request has a response type to create.
+    /// The updated cart of an updateCart reply.
     /// </summary>
-    internal class UpdateCartResponse
+    public class UpdateCartResponse : EbayCartResponse
     {
-        public UpdateCartResponse()
+        public global::eBay.Common.eBay.API.Models.Cart.ShoppingCart Cart;
+
+        internal override void SetupFromResponse()
         {
+            base.SetupFromResponse();
+            XElement cartResponseNode = contentNode.Element(serviceNS + "cartResponse");
+            if (IsSuccessOrWarning())
+            {
+                Cart = CartFromNode(cartResponseNode.Element(serviceNS + CartConstants.kCart));
+            }
+            else
+            {
+                XElement operationErrors = cartResponseNode.Element(serviceNS + CartConstants.kOperationErrors);
+                if (operationErrors != null)
+                {
+                    OperationErrors = EbayCartResponse.OperationErrorsFromNode(operationErrors, serviceNS.ToString());
+                }
+            }
         }
     }
 }
