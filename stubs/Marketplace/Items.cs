@@ -68,7 +68,7 @@ namespace Marketplace
                 new XElement(Urn + "ReturnPolicy", new XElement(Urn + "ReturnsAccepted", item.Flag("returns") ? "ReturnsAccepted" : "ReturnsNotAccepted")),
                 new XElement(Urn + "Seller",
                     new XElement(Urn + "UserID", seller.Id),
-                    new XElement(Urn + "FeedbackScore", seller.Data.Attribute("feedbackScore")?.Value ?? "10"),
+                    new XElement(Urn + "FeedbackScore", (string)seller.Data.Attribute("feedbackScore")),
                     new XElement(Urn + "PositiveFeedbackPercent", (string)seller.Data.Attribute("feedbackPercent")),
                     new XElement(Urn + "SellerInfo", new XElement(Urn + "StoreOwner", seller.StoreOwner ? "true" : "false"))),
                 new XElement(Urn + "ItemSpecifics",

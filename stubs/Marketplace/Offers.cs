@@ -113,7 +113,7 @@ namespace Marketplace
                     new XElement(Urn + "ExpirationTime", Iso(o.Time.AddDays(2))),
                     new XElement(Urn + "Buyer",
                         new XElement(Urn + "UserID", o.Buyer.Id),
-                        new XElement(Urn + "FeedbackScore", o.Buyer.Data.Attribute("feedbackScore")?.Value ?? "10"),
+                        new XElement(Urn + "FeedbackScore", (string)o.Buyer.Data.Attribute("feedbackScore")),
                         new XElement(Urn + "PositiveFeedbackPercent", (string)o.Buyer.Data.Attribute("feedbackPercent"))),
                     Amount("Price", o.Item, o.Amount),
                     new XElement(Urn + "Status", o.Status),
