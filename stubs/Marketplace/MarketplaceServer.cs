@@ -94,6 +94,7 @@ namespace Marketplace
                 }
                 lock (State)
                 {
+                    State.SettleEndedAuctions(Now);
                     reply = Route(call);
                 }
                 if (reply != null && reply.Xml != null && call.Soap)

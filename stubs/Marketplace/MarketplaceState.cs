@@ -97,6 +97,13 @@ namespace Marketplace
             return Bids.Where(b => b.Item == item).OrderByDescending(b => b.Amount).ThenBy(b => b.Time).FirstOrDefault();
         }
 
+        /// <summary>Gives each auction that has ended with a bid, and has no sale yet, the high bidder's sale.</summary>
+        public void SettleEndedAuctions(DateTime now)
+        {
+            foreach (Item item in Items.Where(i => i.End <= now && HighBid(i) != null && !Transactions.Any(t => t.Item == i)))
+                Transactions.Add(new Deal { Id = NextId("T"), Item = item, Buyer = HighBid(item).Buyer, Amount = item.Price, Quantity = 1, Time = item.End });
+        }
+
         public Dictionary<string, User> Users { get; private set; }
         public Dictionary<string, User> Tokens { get; private set; }
         /// <summary>Site global id to country code.</summary>

@@ -38,33 +38,38 @@ namespace Marketplace
 
         private bool Won(MarketplaceState.User user, MarketplaceState.Item item)
         {
-            var high = State.HighBid(item);
-            return State.Transactions.Any(t => t.Item == item && t.Buyer == user) || (item.End <= Now && high != null && high.Buyer == user);
+            return State.Transactions.Any(t => t.Item == item && t.Buyer == user);
         }
 
-        /// <summary>Each asked list, paged as asked, with the buying summary counts.</summary>
+        /// <summary>Items as list entries without a sale.</summary>
+        private static IEnumerable<MarketplaceState.Deal> Entries(IEnumerable<MarketplaceState.Item> items)
+        {
+            return items.Select(i => new MarketplaceState.Deal { Item = i });
+        }
+
+        /// <summary>Each asked list, paged as asked, with the buying summary counts; a won entry is one of the user's purchases.</summary>
         private Reply GetMyEbayBuying(Call call, MarketplaceState.User user)
         {
-            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Item>>
+            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Deal>>
             {
-                { "WatchList", State.Items.Where(i => user.Watching.Contains(i.Id)).OrderBy(i => i.End) },
-                { "BidList", State.Items.Where(i => i.End > Now && BidOn(user, i)).OrderBy(i => i.End) },
-                { "BestOfferList", State.Items.Where(i => i.End > Now && State.Offers.Any(o => o.Item == i && o.Buyer == user)).OrderBy(i => i.End) },
-                { "WonList", State.Items.Where(i => Won(user, i) && !user.HiddenWon.Contains(i.Id)) },
-                { "LostList", State.Items.Where(i => i.End <= Now && BidOn(user, i) && !Won(user, i) && !user.HiddenLost.Contains(i.Id)) }
+                { "WatchList", Entries(State.Items.Where(i => user.Watching.Contains(i.Id)).OrderBy(i => i.End)) },
+                { "BidList", Entries(State.Items.Where(i => i.End > Now && BidOn(user, i)).OrderBy(i => i.End)) },
+                { "BestOfferList", Entries(State.Items.Where(i => i.End > Now && State.Offers.Any(o => o.Item == i && o.Buyer == user)).OrderBy(i => i.End)) },
+                { "WonList", State.Transactions.Where(t => t.Buyer == user && !user.HiddenWon.Contains(t.Item.Id)) },
+                { "LostList", Entries(State.Items.Where(i => i.End <= Now && BidOn(user, i) && !Won(user, i) && !user.HiddenLost.Contains(i.Id))) }
             };
             var content = ListNodes(call, lists);
             if (call.Body.Element(Urn + "FavoriteSearches") != null)
                 content.Add(new XElement(Urn + "FavoriteSearches", user.Searches.Select(FavoriteSearch)));
             content.Add(new XElement(Urn + "BuyingSummary",
                 new XElement(Urn + "BiddingCount", lists["BidList"].Count()),
-                new XElement(Urn + "WinningCount", lists["BidList"].Count(i => State.HighBid(i).Buyer == user)),
+                new XElement(Urn + "WinningCount", lists["BidList"].Count(e => State.HighBid(e.Item).Buyer == user)),
                 new XElement(Urn + "WonCount", lists["WonList"].Count())));
             return new Reply { Xml = UrnResponse("GetMyeBayBuying", "Success", content) };
         }
 
-        /// <summary>Each list the request asks for, paged as asked.</summary>
-        private List<XElement> ListNodes(Call call, Dictionary<string, IEnumerable<MarketplaceState.Item>> lists)
+        /// <summary>Each list the request asks for, paged as asked; an entry with a sale carries its transaction.</summary>
+        private List<XElement> ListNodes(Call call, Dictionary<string, IEnumerable<MarketplaceState.Deal>> lists)
         {
             var content = new List<XElement>();
             foreach (var list in lists)
@@ -77,10 +82,11 @@ namespace Marketplace
                 int page = (int?)paging?.Element(Urn + "PageNumber") ?? 1;
                 var all = list.Value.ToList();
                 content.Add(new XElement(Urn + list.Key,
-                    new XElement(Urn + "ItemArray", all.Skip((page - 1) * perPage).Take(perPage).Select(i =>
+                    new XElement(Urn + "ItemArray", all.Skip((page - 1) * perPage).Take(perPage).Select(e =>
                     {
-                        XElement node = ItemNode(i, true);
-                        node.Add(new XElement(Urn + "ListingDetails", new XElement(Urn + "StartTime", Iso(i.Start)), new XElement(Urn + "EndTime", Iso(i.End))));
+                        XElement node = ItemNode(e.Item, true);
+                        node.Add(new XElement(Urn + "ListingDetails", new XElement(Urn + "StartTime", Iso(e.Item.Start)), new XElement(Urn + "EndTime", Iso(e.Item.End))),
+                            e.Id == null ? null : TransactionNode(e));
                         return node;
                     })),
                     new XElement(Urn + "PaginationResult",
@@ -93,13 +99,12 @@ namespace Marketplace
         private Reply GetMyEbaySelling(Call call, MarketplaceState.User user)
         {
             var own = State.Items.Where(i => i.Seller == user.Id).ToList();
-            Func<MarketplaceState.Item, bool> sold = i => State.Transactions.Any(t => t.Item == i) || (i.End <= Now && State.HighBid(i) != null);
-            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Item>>
+            var lists = new Dictionary<string, IEnumerable<MarketplaceState.Deal>>
             {
-                { "ActiveList", own.Where(i => i.Start <= Now && i.End > Now).OrderBy(i => i.End) },
-                { "ScheduledList", own.Where(i => i.Start > Now) },
-                { "SoldList", own.Where(sold) },
-                { "UnsoldList", own.Where(i => i.End <= Now && !sold(i)) }
+                { "ActiveList", Entries(own.Where(i => i.Start <= Now && i.End > Now).OrderBy(i => i.End)) },
+                { "ScheduledList", Entries(own.Where(i => i.Start > Now)) },
+                { "SoldList", State.Transactions.Where(t => t.Item.Seller == user.Id) },
+                { "UnsoldList", Entries(own.Where(i => i.End <= Now && !State.Transactions.Any(t => t.Item == i))) }
             };
             var content = ListNodes(call, lists);
             foreach (XElement item in content.Descendants(Urn + "Item"))

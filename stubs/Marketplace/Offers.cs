@@ -131,22 +131,28 @@ namespace Marketplace
             var sales = State.Transactions.Where(t => t.Item == item && (id != null ? t.Id == id : t.Time > Now.AddDays(-days)));
             return new Reply
             {
-                Xml = UrnResponse("GetItemTransactions", "Success", new XElement(Urn + "TransactionArray", sales.Select(t => new XElement(Urn + "Transaction",
-                    new XElement(Urn + "TransactionID", t.Id),
-                    new XElement(Urn + "CreatedDate", Iso(t.Time)),
-                    new XElement(Urn + "QuantityPurchased", t.Quantity),
-                    Amount("TransactionPrice", item, t.Amount),
-                    Amount("ConvertedTransactionPrice", item, t.Amount),
-                    Amount("AmountPaid", item, 0),
-                    new XElement(Urn + "Status",
-                        new XElement(Urn + "eBayPaymentStatus", "NoPaymentFailure"),
-                        new XElement(Urn + "CheckoutStatus", "CheckoutIncomplete"),
-                        new XElement(Urn + "CompleteStatus", "Incomplete")),
-                    new XElement(Urn + "Buyer", new XElement(Urn + "UserID", t.Buyer.Id)),
-                    new XElement(Urn + "ShippingServiceSelected",
-                        new XElement(Urn + "ShippingService", ShippingServiceOf(item)),
-                        Amount("ShippingServiceCost", item, item.Shipping))))))
+                Xml = UrnResponse("GetItemTransactions", "Success", new XElement(Urn + "TransactionArray", sales.Select(TransactionNode)))
             };
+        }
+
+        /// <summary>A sale as GetItemTransactions and the won and sold lists give it.</summary>
+        private XElement TransactionNode(MarketplaceState.Deal t)
+        {
+            return new XElement(Urn + "Transaction",
+                new XElement(Urn + "TransactionID", t.Id),
+                new XElement(Urn + "CreatedDate", Iso(t.Time)),
+                new XElement(Urn + "QuantityPurchased", t.Quantity),
+                Amount("TransactionPrice", t.Item, t.Amount),
+                Amount("ConvertedTransactionPrice", t.Item, t.Amount),
+                Amount("AmountPaid", t.Item, 0),
+                new XElement(Urn + "Status",
+                    new XElement(Urn + "eBayPaymentStatus", "NoPaymentFailure"),
+                    new XElement(Urn + "CheckoutStatus", "CheckoutIncomplete"),
+                    new XElement(Urn + "CompleteStatus", "Incomplete")),
+                new XElement(Urn + "Buyer", new XElement(Urn + "UserID", t.Buyer.Id)),
+                new XElement(Urn + "ShippingServiceSelected",
+                    new XElement(Urn + "ShippingService", ShippingServiceOf(t.Item)),
+                    Amount("ShippingServiceCost", t.Item, t.Item.Shipping)));
         }
     }
 }

@@ -68,16 +68,18 @@ namespace BackEnd.Tests
 
             TestHost.Until(() => !won.IsListLoading && !lost.IsListLoading);
             var leica = won.WonList.First(i => i.Id == "110008");
+            Assert.True(leica.IsWonOrSold && !leica.IsActive);
+            Assert.Equal(TestHost.Marketplace.State.Transactions.Single(t => t.Item.Id == "110008").Id, leica.TransactionId);
             Assert.True(Act(cb => won.RemoveFromBuyWonList(leica, cb)).Success());
             Assert.Contains("110008", TestHost.Marketplace.State.Users["alice"].HiddenWon);
             TestHost.Until(() => !won.IsUserBuyWon(leica));
             Assert.True(Act(cb => lost.RemoveFromBuyLostList(lost.LostList.First(i => i.Id == "110007"), cb)).Success());
             Assert.Contains("110007", TestHost.Marketplace.State.Users["alice"].HiddenLost);
 
-            MyEbayBaseManager.AddPaidForItem("110008", "T1");
-            Assert.True(MyEbayBaseManager.IsPaidForItem("110008", "T1"));
+            MyEbayBaseManager.AddPaidForItem("110008", leica.TransactionId);
+            Assert.True(MyEbayBaseManager.IsPaidForItem("110008", leica.TransactionId));
             Assert.False(MyEbayBaseManager.IsPaidForItem("110008", null));
-            Assert.False(MyEbayBaseManager.IsFeedbackLeft("110008", "T1"));
+            Assert.False(leica.IsFeedbackLeft);
         }
 
         [Fact]

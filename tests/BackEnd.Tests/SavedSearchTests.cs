@@ -48,7 +48,7 @@ namespace BackEnd.Tests
                 FilterListing = FilterListingTypes.Auction, SortOrder = SortOrderType.CurrentPriceHighest
             };
             Assert.True(Act(cb => manager.SaveFavoriteSearch("Cheap phones", true, parameters, cb)).Success());
-            Assert.False(manager.ValidateFavoriteSearchName("cheap PHONES"));
+            TestHost.Until(() => !manager.ValidateFavoriteSearchName("cheap PHONES"));
             Assert.True(manager.ValidateFavoriteSearchName("cheap phones", "Cheap phones"));
 
             var saved = Reload("Cheap phones");

@@ -34,6 +34,8 @@ namespace BackEnd.Tests
             TestHost.Until(() => active.ActiveList?.Any(i => i.Id == "110011") == true && active.BestOfferList.Any(i => i.Id == "110011"));
             Assert.Equal(ItemOriginType.SellingActive, active.ActiveList.First().ItemOrigin);
             TestHost.Until(() => MyEbaySellScheduledManager.Instance.ScheduledList?.Any(i => i.Id == "110009") == true);
+            var scheduled = MyEbaySellScheduledManager.Instance.ScheduledList.First(i => i.Id == "110009");
+            Assert.True(scheduled.IsScheduled && scheduled.ListingStartTime > TestHost.Marketplace.Now);
             TestHost.Until(() => MyEbaySellUnsoldManager.Instance.UnsoldList?.Any(i => i.Id == "110010") == true);
             Assert.DoesNotContain(MyEbaySellSoldManager.Instance.SoldList ?? new MyEbayItem[0], i => i.Id == "110011");
 
@@ -42,6 +44,8 @@ namespace BackEnd.Tests
 
             TestHost.SignIn("alice", "alice-pass");
             TestHost.Until(() => MyEbaySellSoldManager.Instance.SoldList?.Any(i => i.Id == "110011") == true);
+            var sold = MyEbaySellSoldManager.Instance.SoldList.First(i => i.Id == "110011");
+            Assert.True(sold.IsWonOrSold && sold.Transaction.QuantityPurchased == 1);
             TestHost.Until(() => active.ActiveList != null && !active.ActiveList.Any(i => i.Id == "110011"));
         }
     }

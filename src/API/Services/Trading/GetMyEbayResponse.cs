@@ -12,8 +12,8 @@ namespace eBay.Common.eBay.API.Services.Trading
     public class GetMyEbayResponse : EbayTradingResponse
     {
         /// <summary>
-        /// Reads the ItemArray/Item entries and the PaginationResult of a list node. A missing node
-        /// gives an empty page, never null.
+        /// Reads the ItemArray/Item entries, each with its Transaction where it has one, and the
+        /// PaginationResult of a list node. A missing node gives an empty page, never null.
         /// </summary>
         protected PagedCollection<MyEbayItem> ParseGetMyeBayResponse(XElement listNode, int requestedPage, ItemOriginType origin)
         {
@@ -38,6 +38,14 @@ namespace eBay.Common.eBay.API.Services.Trading
                     if (listingDetails != null)
                     {
                         item.ListingEndTime = listingDetails.GetChildDateTime(serviceNS + "EndTime");
+                        item.ListingStartTime = listingDetails.GetChildDateTime(serviceNS + "StartTime");
+                    }
+                    XElement transactionNode = itemNode.Element(serviceNS + "Transaction");
+                    if (transactionNode != null)
+                    {
+                        var transaction = new ItemTransaction();
+                        ToItemTransaction(transactionNode, ref transaction);
+                        item.Transaction = transaction;
                     }
                     XElement bestOfferDetails = itemNode.Element(serviceNS + "BestOfferDetails");
                     if (bestOfferDetails != null)
