@@ -15,7 +15,7 @@ namespace Marketplace
         {
             return new XElement(ns + "operationErrors", new XElement(ns + "error",
                 new XElement(ns + "errorId", id), new XElement(ns + "domain", "Cart"), new XElement(ns + "severity", "Error"),
-                new XElement(ns + "category", "Request"), new XElement(ns + "message", message)));
+                new XElement(ns + "category", id == kBadToken ? "Security" : "Request"), new XElement(ns + "message", message)));
         }
 
         private Reply CartCall(Call call, XNamespace ns, string operation)

@@ -96,7 +96,7 @@ namespace Marketplace
             string itemId = (string)call.Body.Element(Urn + "ItemID");
             MarketplaceState.Item item = State.FindItem(itemId);
             if (item == null)
-                return TradingError(callName, 10, "Invalid item ID.", itemId);
+                return TradingError(callName, kShoppingInvalidItem, "Invalid item ID.", itemId);
             switch (callName)
             {
                 case "GetSingleItem":

@@ -120,7 +120,7 @@ namespace Marketplace
         {
             MarketplaceState.User user = SoaUser(call);
             if (user == null)
-                return SoaError(ns, operation, kBadToken, "Request", "The IAF token is not valid.", "Security");
+                return SoaError(ns, operation, kBadToken, "Security", "The IAF token is not valid.", "Security");
             foreach (XElement id in call.Body.Elements(ns + "itemID"))
                 (operation == "removeFromWonList" ? user.HiddenWon : user.HiddenLost).Add(id.Value);
             return SoaReply(ns, operation);

@@ -12,7 +12,7 @@ namespace Marketplace
         {
             MarketplaceState.User user = SoaUser(call);
             if (user == null)
-                return SoaError(ns, operation, kBadToken, "Request", "The IAF token is not valid.", "Security");
+                return SoaError(ns, operation, kBadToken, "Security", "The IAF token is not valid.", "Security");
             var key = Tuple.Create(user.Id, (string)call.Body.Element(ns + "deviceHandle")?.Element(ns + "deviceToken") ?? "");
             XElement device;
             if (!State.Devices.TryGetValue(key, out device))

@@ -22,7 +22,7 @@ namespace Marketplace
         {
             MarketplaceState.User user = SoaUser(call);
             if (user == null)
-                return SoaError(ns, operation, kBadToken, "Request", "The IAF token is not valid.", "Security");
+                return SoaError(ns, operation, kBadToken, "Security", "The IAF token is not valid.", "Security");
             if (operation == "retrieveFavoriteSearchWithAttributes")
                 return SoaReply(ns, operation, user.Searches.Select(s => new XElement(ns + "favoriteSearchRecordWithAttributesResponse",
                     new XElement(ns + "searchId", (string)s.Attribute("id")),

@@ -7,6 +7,11 @@ namespace Marketplace
 {
     public partial class MarketplaceServer
     {
+        /// <summary>Shopping error codes ("hi.lo"): wrong input, invalid item id, invalid user id.</summary>
+        public const string kShoppingInvalidQuery = "10.1";
+        public const string kShoppingInvalidItem = "10.12";
+        public const string kShoppingInvalidUser = "10.73";
+
         private Reply Shopping(Call call, string callName)
         {
             string site = State.SiteGlobalId("number", call.Header("X-EBAY-API-SITE-ID"));
@@ -27,7 +32,7 @@ namespace Marketplace
                 case "GetShippingCosts":
                     return ShoppingItemCall(call, callName);
                 default:
-                    return TradingError(callName, 1, "Unsupported call " + callName + ".");
+                    return TradingError(callName, kShoppingInvalidQuery, "Unsupported call " + callName + ".");
             }
         }
 
@@ -77,7 +82,7 @@ namespace Marketplace
             string id = ((string)call.Body.Element(Urn + "UserID") ?? "").ToLowerInvariant();
             MarketplaceState.User user;
             if (!State.Users.TryGetValue(id, out user))
-                return TradingError("GetUserProfile", 11, "Invalid user ID.", id);
+                return TradingError("GetUserProfile", kShoppingInvalidUser, "Invalid user ID.", id);
             XElement data = user.Data;
             return new Reply
             {
@@ -104,7 +109,7 @@ namespace Marketplace
             var ids = call.Body.Elements(Urn + "ItemID").Select(e => e.Value).ToList();
             string unknown = ids.FirstOrDefault(id => State.FindItem(id) == null);
             if (unknown != null)
-                return TradingError("GetMultipleItems", 10, "Invalid item ID.", unknown);
+                return TradingError("GetMultipleItems", kShoppingInvalidItem, "Invalid item ID.", unknown);
             return new Reply
             {
                 Xml = UrnResponse("GetMultipleItems", "Success", ids.Select(id => new XElement(Urn + "Item",

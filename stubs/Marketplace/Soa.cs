@@ -88,7 +88,7 @@ namespace Marketplace
         {
             MarketplaceState.User user = SoaUser(call);
             if (user == null)
-                return SoaError(ns, "getAddresses", kBadToken, "Request", "The IAF token is not valid.", "Security");
+                return SoaError(ns, "getAddresses", kBadToken, "Security", "The IAF token is not valid.", "Security");
             return SoaReply(ns, "getAddresses", user.Addresses.Select(a => new XElement(ns + "userAddress",
                 new XElement(ns + "addressId", (string)a.Attribute("id")),
                 new XElement(ns + "addressStatus", (string)a.Attribute("status")),

@@ -56,7 +56,8 @@ namespace Marketplace
                 new XElement(Urn + "Timestamp", Iso(Now)), new XElement(Urn + "Ack", ack), content);
         }
 
-        private Reply TradingError(string callName, int code, string message, string parameter = null)
+        /// <summary>The Trading error form, which Shopping shares with its codes written "hi.lo".</summary>
+        private Reply TradingError(string callName, object code, string message, string parameter = null)
         {
             return new Reply
             {

@@ -53,7 +53,7 @@ namespace BackEnd.Tests
 
             var unknown = TestHost.Send<GetSingleItemResponse>(new GetSingleItemRequest("999"));
             Assert.False(unknown.Success());
-            Assert.StartsWith("Invalid item ID. (S", eBay.Common.eBay.Utilities.EbayErrorHelper.GetUserFriendlyApiErrorMessage(unknown));
+            Assert.Equal("Invalid item ID. (S10.12)", eBay.Common.eBay.Utilities.EbayErrorHelper.GetUserFriendlyApiErrorMessage(unknown));
         }
 
         private static PlaceOfferResponse Place(string itemId, OfferAction action, double amount = 0, int quantity = 0, string offerId = null)

@@ -67,6 +67,7 @@ namespace BackEnd.Tests
             Assert.Equal("Unknown", manager.ShippingNameFromShippingService("Unknown", EbaySiteId.DE));
             Assert.True(ShippingLocationSet.InitWithLocationArray(new[] { "Europe" }).ContainsCountry("DE"));
             Assert.False(ShippingLocationSet.InitWithLocationArray(new[] { "Asia" }).ContainsCountry("DE"));
+            Assert.True(ShippingLocationSet.InitWithLocationArray(new[] { "Worldwide" }).ContainsCountry("US"));
 
             string rebuilt = Path.Combine(ApplicationData.Current.LocalFolder.Path, "SiteShipping.bin");
             File.Delete(rebuilt);

@@ -3,8 +3,10 @@ using System.Reflection;
 using System.Threading.Tasks;
 using eBay.Common.eBay;
 using eBay.Common.eBay.API.Models;
+using eBay.Common.eBay.API.Services.AddressBook;
 using eBay.Common.eBay.API.Support;
 using eBay.Common.eBay.DataManagers;
+using eBay.Common.eBay.Utilities;
 using eBay.Common.Shared.Utilities;
 using Xunit;
 
@@ -86,6 +88,7 @@ namespace BackEnd.Tests
                 TestHost.Until(() => failed);
                 Assert.False(Users.IsSignedIn);
                 Assert.Equal("The user ID or password you entered is incorrect.", Users.SignInError);
+                Assert.StartsWith("Your sign-in has expired.", EbayErrorHelper.GetUserFriendlyApiErrorMessage(TestHost.Send<GetAddressesResponse>(new GetAddressesRequest())));
             }
             finally
             {
