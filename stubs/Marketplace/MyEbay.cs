@@ -3,7 +3,6 @@
 // watched, bid on, offered and bought, the selling lists (Trading GetMyeBaySelling) of the user's
 // own items, and the removals from the won and lost lists (SOA
 // MyEbayApplicationService).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
