@@ -102,9 +102,10 @@ namespace eBay.Common.eBay.DataManagers
         {
             get
             {
-                // Read without the lock, so it can see a list that is being replaced or cleared by
-                // another thread.
-                return _mainList != null && _mainList.Count > 0;
+                lock (_lockObject)
+                {
+                    return _mainList != null && _mainList.Count > 0;
+                }
             }
         }
 
@@ -286,14 +287,19 @@ namespace eBay.Common.eBay.DataManagers
         /// </summary>
         protected virtual void Clear()
         {
-            if (_mainList != null)
+            bool cleared = false;
+            lock (_lockObject)
             {
-                lock (_lockObject)
+                if (_mainList != null)
                 {
                     _mainList.Clear();
                     _mainList = null;
                     _lastUpdateTime = null;
+                    cleared = true;
                 }
+            }
+            if (cleared)
+            {
                 FireListChanged(ListChangedEventArgs.ReasonType.Clear);
             }
         }

@@ -143,10 +143,11 @@ namespace eBay.Common.eBay.DataManagers
                     else
                     {
                         // Well now update the list, since we're done
-                        UpdateLists(MergeLists(bestOfferPagedCollection.Items, _pendingCollection));
+                        List<MyEbayItem> newList = MergeLists(bestOfferPagedCollection != null ? bestOfferPagedCollection.Items : null, _pendingCollection);
+                        UpdateLists(newList);
                         if (PictureUrlManager.Instance != null)
                         {
-                            PictureUrlManager.Instance.GetItemPictureUrls(bestOfferPagedCollection.Items);
+                            PictureUrlManager.Instance.GetItemPictureUrls(newList);
                         }
                     }
 
@@ -165,6 +166,7 @@ namespace eBay.Common.eBay.DataManagers
             { // Var closure omitted to avoid warning
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                resp = response;
                 Debug.WriteLine("MyEbayBuyBestOfferManager(GetMyBuyingRequestAsync) - Exception");
             }
 

@@ -139,10 +139,11 @@ namespace eBay.Common.eBay.DataManagers
                     else
                     {
                         // Well now update the list, since we're done
-                        UpdateLists(MergeLists(bidPagedCollection.Items, _pendingCollection));
+                        List<MyEbayItem> newList = MergeLists(bidPagedCollection != null ? bidPagedCollection.Items : null, _pendingCollection);
+                        UpdateLists(newList);
                         if (PictureUrlManager.Instance != null)
                         {
-                            PictureUrlManager.Instance.GetItemPictureUrls(bidPagedCollection.Items);
+                            PictureUrlManager.Instance.GetItemPictureUrls(newList);
                         }
                     }
                     
@@ -163,6 +164,7 @@ namespace eBay.Common.eBay.DataManagers
             { // Var closure omitted to avoid warning
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                resp = response;
                 Debug.WriteLine("MyEbayBuyBidManager(GetMyBuyingRequestAsync) - Exception");
             }
             

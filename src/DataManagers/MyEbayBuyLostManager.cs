@@ -164,9 +164,8 @@ namespace eBay.Common.eBay.DataManagers
                         return;
                     }
 
-                    // Reached also when listCollection is null; that throws here and lands in the
-                    // catch, so the list is left unchanged.
-                    UpdateLists(MergeLists(listCollection.Items, _pendingCollection));
+                    // Reached also when listCollection is null; then only the earlier pages are kept.
+                    UpdateLists(MergeLists(listCollection != null ? listCollection.Items : null, _pendingCollection));
                     listChanged = true;
                 }
                 else
@@ -180,6 +179,7 @@ namespace eBay.Common.eBay.DataManagers
             } catch (Exception) {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                errorResponse = response;
             }
 
             // Re-arming after every completed load, success or failure, keeps one alarm; the delay

@@ -159,9 +159,8 @@ namespace eBay.Common.eBay.DataManagers
                         return;
                     }
 
-                    // A null listCollection throws here and is caught, leaving the list unchanged
-                    // and listChanged false.
-                    UpdateLists(MergeLists(listCollection.Items, _pendingCollection));
+                    // Reached also when listCollection is null; then only the earlier pages are kept.
+                    UpdateLists(MergeLists(listCollection != null ? listCollection.Items : null, _pendingCollection));
                     listChanged = true;
                 }
                 else
@@ -175,6 +174,7 @@ namespace eBay.Common.eBay.DataManagers
             } catch (Exception) {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                errorResponse = response;
             }
 
             // Re-armed after every completed load, success or failure; the delay is drawn from 8

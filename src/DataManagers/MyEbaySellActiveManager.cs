@@ -77,8 +77,8 @@ namespace eBay.Common.eBay.DataManagers
 
                 lock (_lockObject)
                 {
-                    // Returns the live list, which UpdateLists clears and refills in place, so
-                    // holders see it change.
+                    // UpdateLists replaces the list rather than refilling it, so holders keep a
+                    // whole list.
                     list = _sellBestOfferList;
                 }
                 return list;
@@ -131,7 +131,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 _mainList = newList;
 
-                _sellBestOfferList.Clear();
+                _sellBestOfferList = new List<MyEbayItem>();
                 // Calc the best offer list
                 if (_mainList != null)
                 {
@@ -210,13 +210,13 @@ namespace eBay.Common.eBay.DataManagers
                         return;
                     }
 
-                    UpdateLists(MergeLists(activeCollection.Items, _pendingCollection));
+                    List<MyEbayItem> newList = MergeLists(activeCollection != null ? activeCollection.Items : null, _pendingCollection);
+                    UpdateLists(newList);
                     if (PictureUrlManager.Instance != null)
                     {
 
-                        // Picture URLs are requested for the last page's items only, not the
-                        // merged earlier page.
-                        PictureUrlManager.Instance.GetItemPictureUrls(activeCollection.Items);
+                        // Picture URLs are requested for the merged list, earlier pages included.
+                        PictureUrlManager.Instance.GetItemPictureUrls(newList);
                     }
                     listChanged = true;
                 }
@@ -231,6 +231,7 @@ namespace eBay.Common.eBay.DataManagers
             } catch (Exception) {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                errorResponse = response;
             }
 
             // Re-armed after every completed load, success or failure; the delay is drawn from 8

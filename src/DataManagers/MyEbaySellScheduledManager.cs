@@ -137,11 +137,12 @@ namespace eBay.Common.eBay.DataManagers
                         return;
                     }
 
-                    UpdateLists(MergeLists(activeCollection.Items, _pendingCollection));
+                    List<MyEbayItem> newList = MergeLists(activeCollection != null ? activeCollection.Items : null, _pendingCollection);
+                    UpdateLists(newList);
                     if (PictureUrlManager.Instance != null)
                     {
-                        // Picture URLs are requested for the last page's items only.
-                        PictureUrlManager.Instance.GetItemPictureUrls(activeCollection.Items);
+                        // Picture URLs are requested for the merged list, earlier pages included.
+                        PictureUrlManager.Instance.GetItemPictureUrls(newList);
                     }
                     listChanged = true;
                 }
@@ -158,6 +159,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                errorResponse = response;
             }
 
             // Re-armed after every completed load, success or failure; the delay is drawn from 8

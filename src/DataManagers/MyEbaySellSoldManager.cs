@@ -113,7 +113,7 @@ namespace eBay.Common.eBay.DataManagers
                     {
                         // The current page's items are combined with those from earlier pages held
                         // in _pendingCollection.
-                        List<MyEbayItem> newList = MergeLists(pagedCollectionUnsold.Items, _pendingCollection);
+                        List<MyEbayItem> newList = MergeLists(pagedCollectionUnsold != null ? pagedCollectionUnsold.Items : null, _pendingCollection);
 
                         UpdateLists(newList);
                         success = true;
@@ -141,6 +141,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                fireStatusResponse = response;
             }
 
             // The alarm is replaced on success and on failure alike, so failed loads are retried
@@ -161,7 +162,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 FireListChanged(ListChangedEventArgs.ReasonType.Load);
             }
-            // Finished carries the failing response, or null on success or after an exception.
+            // Finished carries the failing response, or null on success.
             FireStatusChanged(new StatusEventArgs(StatusEventArgs.StatusType.Finished, fireStatusResponse));
         }
 

@@ -109,7 +109,7 @@ namespace eBay.Common.eBay.DataManagers
                     // kMaxPages, for example page 3 of a longer list.
                     if (pagedCollectionUnsold == null || !pagedCollectionUnsold.HasMoreItems || pagedCollectionUnsold.NextPageNumber > kMaxPages)
                     {
-                        List<MyEbayItem> newList = MergeLists(pagedCollectionUnsold.Items, _pendingCollection);
+                        List<MyEbayItem> newList = MergeLists(pagedCollectionUnsold != null ? pagedCollectionUnsold.Items : null, _pendingCollection);
 
                         UpdateLists(newList);
                         success = true;
@@ -136,6 +136,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                fireStatusResponse = response;
             }
 
             AlarmManager.Instance.Remove(kTimerName);

@@ -34,7 +34,8 @@ namespace eBay.Common.eBay.DataManagers
         #region public Data Accessors
 
         /// <summary>
-        /// These return the live lists, not copies; they are changed in place under _lockObject.
+        /// These return the live lists, not copies; a load replaces them, and single adds and
+        /// removes change them in place under _lockObject.
         /// </summary>
         public IReadOnlyList<MyEbayItem> ActiveWatchList
         {
@@ -110,8 +111,8 @@ namespace eBay.Common.eBay.DataManagers
             {
                 _mainList = newList;
                 _listOfWatchedItems.Clear();
-                _activeWatchList.Clear();
-                _endedWatchList.Clear();
+                _activeWatchList = new List<MyEbayItem>();
+                _endedWatchList = new List<MyEbayItem>();
                 if (_mainList != null)
                 {
                     foreach (MyEbayItem item in newList)
@@ -261,7 +262,7 @@ namespace eBay.Common.eBay.DataManagers
                     // kMaxPages (2).
                     if (pagedCollectionwatch == null || !pagedCollectionwatch.HasMoreItems || pagedCollectionwatch.NextPageNumber > kMaxPages)
                     {
-                        List<MyEbayItem> newList = MergeLists(pagedCollectionwatch.Items, _pendingCollection);
+                        List<MyEbayItem> newList = MergeLists(pagedCollectionwatch != null ? pagedCollectionwatch.Items : null, _pendingCollection);
 
                         UpdateLists(newList);
                         success = true;
@@ -289,6 +290,7 @@ namespace eBay.Common.eBay.DataManagers
             {
                 NetworkMonitor.Instance.NetworkStateChanged -= NetworkMonitor_NetworkStateChanged;
                 NetworkMonitor.Instance.NetworkStateChanged += NetworkMonitor_NetworkStateChanged;
+                fireStatusResponse = response;
             }
 
             AlarmManager.Instance.Remove(kTimerName);

@@ -40,6 +40,9 @@ namespace BackEnd.Tests
                 && watch.EndedWatchList.Any(i => i.Id == "110007"));
             var marketNow = TestHost.Marketplace.Now;
             Assert.Equal(marketNow.AddHours(2).Date == marketNow.Date ? 1 : 0, watch.WatchCountEndingToday);
+            var held = watch.ActiveWatchList;
+            watch.Refresh();
+            TestHost.Until(() => watch.ActiveWatchList != held && held.Any(i => i.Id == "110002"));
 
             Assert.True(Act(cb => watch.RemoveFromWatchList("110002", cb)).Success());
             Assert.False(watch.IsUserWatching("110002"));

@@ -33,6 +33,9 @@ namespace BackEnd.Tests
             var active = MyEbaySellActiveManager.Instance;
             TestHost.Until(() => active.ActiveList?.Any(i => i.Id == "110011") == true && active.BestOfferList.Any(i => i.Id == "110011"));
             Assert.Equal(ItemOriginType.SellingActive, active.ActiveList.First().ItemOrigin);
+            var heldOffers = active.BestOfferList;
+            active.Refresh();
+            TestHost.Until(() => active.BestOfferList != heldOffers && heldOffers.Any(i => i.Id == "110011"));
             TestHost.Until(() => MyEbaySellScheduledManager.Instance.ScheduledList?.Any(i => i.Id == "110009") == true);
             var scheduled = MyEbaySellScheduledManager.Instance.ScheduledList.First(i => i.Id == "110009");
             Assert.True(scheduled.IsScheduled && scheduled.ListingStartTime > TestHost.Marketplace.Now);
