@@ -55,10 +55,10 @@ namespace Marketplace
             string[] phrases = ((string)call.Body.Element(Urn + "QueryKeywords") ?? "").Split('"').Where((p, i) => i % 2 == 1).ToArray();
             var items = State.Items.Where(i => i.Site == site && i.End > Now && i.Start <= Now
                     && phrases.Any(p => p.Split(' ').All(w => i.Title.IndexOf(w, System.StringComparison.OrdinalIgnoreCase) >= 0)))
-                .OrderByDescending(i => (int)i.Data.Attribute("watchers")).Take(max);
+                .OrderByDescending(i => (int)i.Data.Attribute("watchers")).Take(max).ToList();
             return new Reply
             {
-                Xml = UrnResponse("FindPopularItems", "Success", new XElement(Urn + "ItemArray", items.Select(i => new XElement(Urn + "Item",
+                Xml = UrnResponse("FindPopularItems", "Success", items.Count == 0 ? null : new XElement(Urn + "ItemArray", items.Select(i => new XElement(Urn + "Item",
                     new XElement(Urn + "ItemID", i.Id),
                     new XElement(Urn + "Title", i.Title),
                     new XElement(Urn + "Site", (string)State.Sites.First(s => (string)s.Attribute("globalId") == i.Site).Attribute("name")),

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Services.Deals;
+using eBay.Common.eBay.API.Services.Shopping;
 using eBay.Common.eBay.DataManagers;
 using Xunit;
 
@@ -60,6 +61,9 @@ namespace BackEnd.Tests
             Assert.Equal("110001", items[0].Id);
             Assert.Contains(items, i => i.Id == "110004");
             Assert.All(items, i => Assert.Equal(ItemOriginType.PopularItems, i.ItemOrigin));
+            var none = TestHost.Send<FindPopularItemsResponse>(new FindPopularItemsRequest(new List<string> { "no such thing" }));
+            Assert.True(none.Success());
+            Assert.Null(none.ResultList);
             try
             {
                 DcsManager.Instance.SetOverrides(this, new Dictionary<string, object> { { "popular", false } });

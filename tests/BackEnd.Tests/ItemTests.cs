@@ -26,6 +26,10 @@ namespace BackEnd.Tests
             {
                 IncludeDetails = true, IncludeDescription = true, IncludeItemSpecifics = true
             });
+            Assert.Equal(2, TestHost.Send<GetSingleItemResponse>(new GetSingleItemRequest("110004")
+            {
+                WaitToParseResponse = false, IncludeItemSpecifics = true
+            }).Item.ItemSpecifics.Count);
             var item = new EbayItem();
             single.UpdateItem(ref item);
             Assert.Equal("Vintage Camera Canon AE-1", item.Title);

@@ -44,6 +44,8 @@ namespace BackEnd.Tests
                 var again = new EbayUser(null) { Username = "bob" };
                 Profile(again);
                 Assert.Equal(2210, again.Score);
+                Assert.Equal(bob.UserImageUrl, again.UserImageUrl);
+                Assert.Equal(bob.UserRegistrationSite, again.UserRegistrationSite);
                 RecentUserManager.Instance.ClearRecentUserList();
                 Profile(again);
                 Assert.Equal(2211, again.Score);

@@ -71,7 +71,7 @@ namespace eBay.Common.eBay.API.Models
 
                 public override int GetHashCode()
                 {
-                        return base.GetHashCode();
+                        return Value.GetHashCode() ^ (CurrencyID == null ? 0 : CurrencyID.GetHashCode());
                 }
 
                 //---------------------------------------------------

@@ -78,6 +78,7 @@ namespace eBay.Common.eBay.API.Models
                                                 // raw value, so the getter returns display text and
                                                 // not the string that was set.
                                                 _endTime = Utilities.DateTimeExt.EbayToLongLocalDateTime(ebayLocalTimeStamp);
+                                                OnPropertyChanged("EndTime");
 
                                                 // if end item > current ebay time, compute for the time left
                                                 if (ebayLocalTimeStamp > DataManagers.TimeManager.Instance.GetEbayLocalTimeNow())

@@ -1587,8 +1587,8 @@ namespace eBay.Common.eBay.API.Models
 
         /// <summary>
         /// Raises change notices for quantity-derived properties. At zero or below every buyable
-        /// flag is re-raised; at exactly one only IsBuyableFixedPriceMulti changes, since it needs
-        /// at least two units. CurrentQuantityAvailable is always raised last.
+        /// flag is re-raised; at one or more the two fixed price flags are, since stock may have
+        /// risen from zero or one. CurrentQuantityAvailable is always raised last.
         /// </summary>
         protected void NotifyQuantityProperties()
         {
@@ -1599,10 +1599,11 @@ namespace eBay.Common.eBay.API.Models
             {
                 NotifyBuyableProperties();
             }
-            else if (quantityAvailable == 1)
+            else
             {
-                // Going from 2 to 1 unit only affects the multi-quantity purchase flag;
-                // single-unit buying still stays allowed.
+                // Going from 2 to 1 unit only affects the multi-quantity purchase flag; going up
+                // from 0 or 1 can turn on either fixed price flag.
+                OnPropertyChanged("IsBuyableFixedPrice");
                 OnPropertyChanged("IsBuyableFixedPriceMulti");
             }
 

@@ -109,10 +109,13 @@ namespace eBay.Common.eBay.API.Models
         // Assume the params aren't null.
         public void PartialCopy(EbayUser inUser)
         {
-            // Username, UserImageUrl, IsStoreOwner, IsTopRatedSeller and UserRegistrationSite are
-            // not copied. This throws on a null inUser.
+            // Username is not copied. This throws on a null inUser.
+            UserImageUrl = inUser.UserImageUrl;
+            IsStoreOwner = inUser.IsStoreOwner;
+            IsTopRatedSeller = inUser.IsTopRatedSeller;
             Score = inUser.Score;
             UserSince = inUser.UserSince;
+            UserRegistrationSite = inUser.UserRegistrationSite;
             FeedbackRate = inUser.FeedbackRate;
 
             Positive1MO = inUser.Positive1MO;

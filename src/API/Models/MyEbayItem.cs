@@ -312,12 +312,13 @@ namespace eBay.Common.eBay.API.Models
             {
                 if (_timeLeft != value)
                 {
+                    bool wasEnded = _timeLeft.TotalSeconds <= 0;
                     _timeLeft = value;
                     OnPropertyChanged("TimeLeft");
-                    // Dependent notifications are raised only when the new value is zero or
+                    // Dependent notifications are raised when the old or the new value is zero or
                     // negative. A change from positive to positive skips IsActive, IsEnded and the
-                    // buyable flags, so bindings on those refresh only once the listing runs out.
-                    if (_timeLeft.TotalSeconds <= 0)
+                    // buyable flags, since they stay the same.
+                    if (_timeLeft.TotalSeconds <= 0 || wasEnded)
                     {
                         OnPropertyChanged("IsActive");
                         OnPropertyChanged("IsEnded");

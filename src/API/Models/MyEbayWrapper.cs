@@ -64,7 +64,7 @@ namespace eBay.Common.eBay.API.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Name == null ? 0 : Name.GetHashCode()) ^ (Value == null ? 0 : Value.GetHashCode());
         }
     }
 

@@ -90,23 +90,21 @@ namespace eBay.Common.eBay.API.Models
 
                     AmountType totalAmount = null;
 
-                    // With an additional cost, the total for n items is n × additional. For
-                    // additional 2 and quantity 3, that is 2×2 + 2 = 6, and the base cost is not
-                    // used.
+                    // With an additional cost, the total for n items is the base cost plus
+                    // (n - 1) × additional. For base 5, additional 2 and quantity 3, that is
+                    // 5 + 2×2 = 9.
                     if (AmountType.HasNonZeroValue(this.ShippingServiceAdditionalCost))
                         totalAmount = AmountType.MultiplyBy(this.ShippingServiceAdditionalCost, quantity - 1);
 
                     if (totalAmount != null)
                     {
-                        returnAmount = totalAmount + this.ShippingServiceAdditionalCost;
+                        returnAmount = totalAmount + this.ShippingServiceCost;
                     }
                     else
                     {
-                        // With no non-zero additional cost, the base cost is multiplied by
-                        // (quantity − 1) and then the additional cost is added, which may be null
-                        // or zero.
+                        // With no non-zero additional cost, each item costs the base cost.
                         totalAmount = AmountType.MultiplyBy(this.ShippingServiceCost, quantity - 1);
-                        returnAmount = totalAmount + this.ShippingServiceAdditionalCost;
+                        returnAmount = totalAmount + this.ShippingServiceCost;
                     }
                 }
             }

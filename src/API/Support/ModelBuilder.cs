@@ -895,15 +895,15 @@ namespace eBay.Common.eBay.API.Support
             item.ReserveMet = true;
          if (reserveMetNode == null)
             item.ReserveMet = true;
+         if (reserveMetNode != null && reserveMetNode.Value == "false")
+            item.ReserveMet = false;
 
          string[] shipTos = element.GetChildrenStringArray(ns, "ShipToLocations");
          if (shipTos != null)
             item.ShipToLocations = Models.ShippingLocationSet.InitWithLocationArray(shipTos);
-         // shipTos is reused here, so from this point it holds the excluded locations, and the
-         // local pickup check below tests the exclusion list's count.
-         shipTos = element.GetChildrenStringArray(ns, "ExcludeShipToLocation");
-         if (shipTos != null)
-            item.ExcludeShipToLocations = Models.ShippingLocationSet.InitWithLocationArray(shipTos);
+         string[] excludeShipTos = element.GetChildrenStringArray(ns, "ExcludeShipToLocation");
+         if (excludeShipTos != null)
+            item.ExcludeShipToLocations = Models.ShippingLocationSet.InitWithLocationArray(excludeShipTos);
 
          XElement shippingCostSummaryNode = element.Element(ns + "ShippingCostSummary");
          if (shippingCostSummaryNode != null)

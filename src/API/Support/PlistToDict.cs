@@ -47,6 +47,8 @@ namespace eBay.Common.eBay.API.Support
 
                                     oValue = oArrayValue;
                                 }
+                                else
+                                    oValue = new List<string>();
                             }
                             else if (child.Name.ToString().ToLower() == "dict")
                                 oValue = DictionaryFromPListXml(child);

@@ -126,6 +126,8 @@ namespace eBay.Common.eBay.API.Models.Finding
                 ListingStartTime = item.ListingStartTime;
                 CurrentPrice = item.CurrentPrice;
                 ConvertedCurrentPrice = item.ConvertedCurrentPrice;
+                BuyItNowPrice = item.BuyItNowPrice;
+                ConvertedBuyItNowPrice = item.ConvertedBuyItNowPrice;
                 // An unknown Buy It Now availability is treated as false.
                 BuyItNowAvailable = item.BuyItNowAvailable.GetValueOrDefault();
                 BidCount = item.BidCount;

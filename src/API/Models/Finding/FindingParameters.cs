@@ -130,11 +130,9 @@ namespace eBay.Common.eBay.API.Models.Finding
             {
                 isValid = false;
             }
-            else if (!ValidateKeywords())
+            else if (!string.IsNullOrEmpty(Keywords) && !ValidateKeywords())
             {
-                // Reached only when Keywords is non-empty or CategoryId is set. A category-only
-                // search with empty keywords fails here, because ValidateKeywords rejects null or
-                // empty text.
+                // Keywords are checked only when given, so a category-only search passes.
                 isValid = false;
             }
             else if (!ValidateSortOrder(SortOrder))

@@ -117,8 +117,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
         #region Read session
 
         /// <summary>
-        /// On a version mismatch it returns after consuming only 4 bytes, which leaves the stream
-        /// positioned mid-record for any caller reading further records.
+        /// On a version mismatch it throws, so no caller reads further records from its bytes.
         /// </summary>
         public void Read(BinaryReader reader)
         {
@@ -127,7 +126,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
             if (version != TrackingEvent.TrackingEventBinaryDataStorageType)
             {
                 // ERROR - means application cannot load or save offline data properly.
-                return;
+                throw new InvalidDataException("Unknown tracking event version " + version);
             }
 
             UInt64 timeTick = reader.ReadUInt64();

@@ -226,8 +226,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
         #region Read session
 
         /// <summary>
-        /// On a version mismatch it returns leaving the constructor's live device values in place,
-        /// with the stream only partly consumed.
+        /// On a version mismatch it throws, so nothing after the session is read from its bytes.
         /// </summary>
         public void Read(BinaryReader reader)
         {
@@ -236,7 +235,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
             if (version != TrackingSession.TrackingSessionPackageBinaryDataStorageType)
             {
                 // ERROR - means application cannot load or save offline data properly.
-                return;
+                throw new InvalidDataException("Unknown tracking session version " + version);
             }
 
             // Empty string may be inicated by either a empty string. or a zero length string.

@@ -67,7 +67,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
             if (version != TrackingEvent.TrackingEventBinaryDataStorageType)
             {
                 // ERROR - means application cannot load or save offline data properly.
-                return;
+                throw new InvalidDataException("Unknown tracking package version " + version);
             }
 
             Session.Read(reader);

@@ -34,6 +34,8 @@ namespace eBay.Common.eBay.API.Services.Shopping
         internal override void ProcessResponse()
         {
             XElement itemArray = contentNode.Element(serviceNS + "ItemArray");
+            if (itemArray == null)
+                return;
             IEnumerable<XElement> itemList = itemArray.Elements(serviceNS + "Item");
 
             foreach (XElement itemNode in itemList)

@@ -39,11 +39,12 @@ namespace eBay.Common.eBay.API.Services.Shopping
         #region ProcessResponse
         internal override void ProcessResponse()
         {
-            // Only the first Item node in the reply is read.
+            // Only the first Item node in the reply is read; a reply with none leaves the values unset.
             var itemContents = from itemContent in contentNode.Descendants(serviceNS + "Item")
                 select itemContent;
 
-            Parse(itemContents.FirstOrDefault());
+            if (itemContents.Any())
+                Parse(itemContents.First());
         }
 
         protected void Parse(XElement node)

@@ -75,7 +75,7 @@ namespace eBay.Common.eBay.API.Services.Shopping
                 XElement shippingCostSummary = contentNode.Element(serviceNS + "ShippingCostSummary");
                 if (shippingCostSummary != null)
                 {
-                    item.ShippingType = shippingCostSummary.GetChildString(serviceNS + "ShippingType").ToShippingType(ShippingTypes.Unknown);
+                    item.ShippingType = shippingCostSummary.GetChildString(serviceNS + "ShippingType").ToShippingType(item.ShippingType);
                     item.ShippingService = shippingCostSummary.GetChildString(serviceNS + "ShippingServiceName", item.ShippingService);
                     // The listed cost goes to ShippingCost and the plain service cost goes to
                     // ConvertedShippingCost.

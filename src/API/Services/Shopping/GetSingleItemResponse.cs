@@ -55,6 +55,11 @@ namespace eBay.Common.eBay.API.Services.Shopping
                         // existing one instead.
                         Item = ModelBuilder.ToEbayItemFromShopping(itemContent, null, this);
 
+                        if (request.IncludeItemSpecifics && Item != null)
+                        {
+                            Item.ItemSpecifics = ModelBuilder.ToItemSpecifics(itemContent);
+                        }
+
                         if (request.IncludeDescription)
                         {
                             Description = ModelBuilder.ToItemDescription(itemContent);

@@ -85,9 +85,10 @@ namespace eBay.Common.eBay.API.Services.Trading
                 return;
 
             // Only an error with a non-empty severity that is not a warning gets here.
-            // Convert.ToInt32 throws on a non-numeric code, so a code like "T5" would abort
-            // post-processing before the flag is set.
-            TradingErrorCode = Convert.ToInt32(inApiError.ErrorCode);
+            // A code like "T5" is stored as 5; one that is still not a number is stored as 0.
+            int errorCode;
+            Int32.TryParse((inApiError.ErrorCode ?? "0").TrimStart('T'), out errorCode);
+            TradingErrorCode = errorCode;
             // Set only after the code is stored, so later errors in the same reply cannot
             // overwrite the first qualifying one.
             _haveSetErrorCode = true;
@@ -201,12 +202,12 @@ namespace eBay.Common.eBay.API.Services.Trading
                                         }
                                     }
                                 }
+                            }
 
-                                // if it was refunded already we want to preserve this paid status for ever.
-                                // because the raw item will reverse the refund in its payment and order status node.
-                                if (paidStatus == PaidStatusType.Refunded) {
-                                    itemTransaction.PaidStatus = PaidStatusType.Refunded;
-                                }
+                            // if it was refunded already we want to preserve this paid status for ever.
+                            // because the raw item will reverse the refund in its payment and order status node.
+                            if (paidStatus == PaidStatusType.Refunded) {
+                                itemTransaction.PaidStatus = PaidStatusType.Refunded;
                             }
                         } catch {
                         }

@@ -101,7 +101,7 @@ namespace eBay.Common.eBay.API.Services.Trading
 
                         item.ThirdPartyCheckout = item_item_shippingDetails.GetChildBool(serviceNS + "ThirdPartyCheckout", item.ThirdPartyCheckout);
                         // Check for items not locatable at our location
-                        string[] locs = item_item.GetChildrenStringArray(serviceNS, "ExcludeShipToLocation", null);
+                        string[] locs = item_item_shippingDetails.GetChildrenStringArray(serviceNS, "ExcludeShipToLocation", null);
                         if (locs != null)
                         {
                             item.ExcludeShipToLocations = ShippingLocationSet.InitWithLocationArray(locs);

@@ -179,9 +179,12 @@ namespace eBay.Common.eBay.API.Services.Trading
                             paramPairs = urlParams.Split(
                                 new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
                         }
+                        else
+                        {
+                            // A query with no separator is a single parameter.
+                            paramPairs = new string[] { urlParams };
+                        }
 
-                        // A query with no separator leaves paramPairs null, so a single-parameter
-                        // URL is ignored and Parameters stays null.
                         if (paramPairs != null && paramPairs.GetLength(0) > 0)
                         {
                             fs.Parameters = new FindingParameters();
@@ -487,6 +490,10 @@ namespace eBay.Common.eBay.API.Services.Trading
 
                 // Ensure we always have keywords
                 //
+                if (fs.Parameters == null)
+                {
+                    fs.Parameters = new FindingParameters();
+                }
                 if (string.IsNullOrEmpty(fs.Parameters.Keywords))
                 {
                     // Keywords fall back to QueryKeywords, then to the search name, so a search
