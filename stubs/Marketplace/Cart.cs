@@ -49,7 +49,7 @@ namespace Marketplace
             }
             else if (operation == "updateCart")
             {
-                string chosen = (string)call.Body.Descendants(ns + "shippingServiceIdentifier").FirstOrDefault();
+                string chosen = (string)call.Body.Elements(ns + "shippingService").Descendants(ns + "shippingServiceIdentifier").FirstOrDefault();
                 if (!ShippingChoices(cart).Any(c => c.Item1 == chosen))
                     return fail("1003", "The shipping service is not available for this address.");
                 cart.Shipping = chosen;

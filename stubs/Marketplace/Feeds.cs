@@ -17,7 +17,7 @@ namespace Marketplace
         private Reply Autocomplete(string[] path)
         {
             string site = State.SiteGlobalId("number", path[1]);
-            string prefix = string.Concat(path.Skip(3)).Replace(".js", "").ToLowerInvariant();
+            string prefix = string.Concat(path.Skip(3)).Replace(".js", "");
             var suggestions = State.Items.Where(i => i.Site == site && i.End > Now)
                 .Select(i => i.Title.ToLowerInvariant().Split(' '))
                 .Select(w => string.Join(" ", w.SkipWhile(x => !x.StartsWith(prefix)).Take(3)))

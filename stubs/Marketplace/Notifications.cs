@@ -25,11 +25,6 @@ namespace Marketplace
                     return SoaReply(ns, operation);
                 case "setDeviceNotificationSubscriptions":
                     device.ReplaceNodes(call.Body.Element(ns + "preferences"));
-                    // Time-left events keep the default time left when switched off.
-                    foreach (XElement pref in device.Descendants(ns + "preference"))
-                        if (((string)pref.Element(ns + "eventName") == "WATCHITM" || (string)pref.Element(ns + "eventName") == "BIDITEM")
-                            && pref.Element(ns + "properties") == null)
-                            pref.Add(new XElement(ns + "properties", new XElement(ns + "name", "TimeLeft"), new XElement(ns + "value", 15)));
                     return SoaReply(ns, operation);
                 default:
                     return SoaReply(ns, operation, new XElement(ns + "active", (string)device.Attribute("active")),

@@ -93,8 +93,8 @@ namespace Marketplace
                 new XElement(ns + "addressId", (string)a.Attribute("id")),
                 new XElement(ns + "addressStatus", (string)a.Attribute("status")),
                 new XElement(ns + "addressFields",
-                    new[] { "name", "street1", "city", "stateOrProvince", "country", "postalCode" }
-                        .Select(f => new XElement(ns + f, (string)a.Attribute(f)))))));
+                    new[] { "name", "street1", "street2", "city", "stateOrProvince", "country", "postalCode" }
+                        .Where(f => a.Attribute(f) != null).Select(f => new XElement(ns + f, (string)a.Attribute(f)))))));
         }
 
         private Reply GetConfiguration(Call call, XNamespace ns)

@@ -32,6 +32,7 @@ namespace BackEnd.Tests
             var home = TestHost.Send<GetAddressesResponse>(new GetAddressesRequest()).UserAdresses.First(a => a.AddressStatus == "DEFAULT");
             var addressed = TestHost.Send<SetShippingAddressResponse>(new SetShippingAddressRequest(created.Cart.CartIdentifier, home));
             Assert.Equal("San Jose", addressed.Cart.Address.City);
+            Assert.Equal("Apt 4", addressed.Cart.Address.Street2);
             Assert.Equal(6.60, addressed.Cart.TotalSummary.TaxSubtotal.Value);
             Assert.Equal(101.60, addressed.Cart.TotalSummary.Total.Value);
 

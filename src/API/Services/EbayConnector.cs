@@ -173,6 +173,7 @@ namespace eBay.Common.eBay.API.Services
 						apiResponse.Ack = "Success";
 					}
 
+					httpResponse.Close();
 					httpResponse = null;
 
 					// make callback, if any
@@ -202,6 +203,11 @@ namespace eBay.Common.eBay.API.Services
 			catch (Exception ex)
 			{
 				OnCompletedWithError(ex);
+			}
+			finally
+			{
+				if (httpResponse != null)
+					httpResponse.Close();
 			}
 		}
 

@@ -74,6 +74,7 @@ namespace eBay.Common.eBay.API.Services.AddressBook
             // depends on the GetChildString extension.
             userAddress.Name = addressFieldsNode.GetChildString(XName.Get("name", nameSpace), null);
             userAddress.Street1 = addressFieldsNode.GetChildString(XName.Get("street1", nameSpace), null);
+            userAddress.Street2 = addressFieldsNode.GetChildString(XName.Get("street2", nameSpace), null);
             userAddress.City = addressFieldsNode.GetChildString(XName.Get("city", nameSpace), null);
             userAddress.StateOrProvince = addressFieldsNode.GetChildString(XName.Get("stateOrProvince", nameSpace), null);
             userAddress.Country = addressFieldsNode.GetChildString(XName.Get("country", nameSpace), null);

@@ -3,6 +3,7 @@ using eBay.Common.eBay.API.Models.Tracking;
 using System;
 using System.IO;
 using System.Net;
+using System.Globalization;
 using System.Text;
 using System.Linq;
 using System.Xml.Linq;
@@ -388,7 +389,7 @@ namespace eBay.Common.eBay.API.Services.Base
 
         internal XElement CreateNode(string name, double value)
         {
-            return this.CreateNode(name, value.ToString());
+            return this.CreateNode(name, value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>

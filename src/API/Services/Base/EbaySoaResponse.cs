@@ -71,13 +71,13 @@ namespace eBay.Common.eBay.API.Services.Base
 			XElement errorsNode = null;
 			// The content may be an errorMessage node itself, a Fault holding a detail (or Detail)
 			// node, or a service node that contains errorMessage.
-			if (rootNode.Name == "errorMessage") {
+			if (rootNode.Name.LocalName == "errorMessage") {
 				errorsNode = rootNode;
 			}
-			else if (rootNode.Name == "Fault") {
+			else if (rootNode.Name.LocalName == "Fault") {
 				XElement errorDetailNode = rootNode.Element(serviceNS + "detail");
 				if (errorDetailNode == null) {
-					errorDetailNode = rootNode.Element(serviceNS + "Detail");
+					errorDetailNode = rootNode.Element(rootNode.Name.Namespace + "Detail");
 				}
 				if (errorDetailNode != null) {
 					errorsNode = errorDetailNode.Element(serviceNS + "errorMessage");

@@ -62,6 +62,8 @@ namespace eBay.Common.eBay.API.Services.Base
 					streamWriter.Write(jsonString);
 				}
 			} catch (Exception) {
+				// Rethrown so the send fails rather than going out with an empty body.
+				throw;
 			}
 		}
 		#endregion

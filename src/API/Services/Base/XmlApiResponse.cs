@@ -71,9 +71,8 @@ namespace eBay.Common.eBay.API.Services.Base
 
 						String key = "_notspecified_";
 						if (parameterNode.HasAttributes) {
-							// If the element has attributes but none is named ParamID, this
-							// throws.
-							key = parameterNode.Attribute("ParamID").Value;
+							// Attributes other than ParamID leave the key unspecified.
+							key = (string)parameterNode.Attribute("ParamID") ?? key;
 						}
 
 						String value = parameterNode.Value;

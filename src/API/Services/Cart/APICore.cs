@@ -233,7 +233,7 @@ namespace eBay.Common.eBay.API.Services.Cart
 
         #region AddressFromNode
         /// <summary>
-        /// Street2 is not read back, so the Address returned always has it unset.
+        /// Every field is optional; a missing one is left null.
         /// </summary>
         public Address AddressFromNode(XElement addressNode, string nameSpace)
         {
@@ -241,6 +241,7 @@ namespace eBay.Common.eBay.API.Services.Cart
             {
                 Name = addressNode.GetChildString(XName.Get("name", nameSpace), null),
                 Street1 = addressNode.GetChildString(XName.Get("street1", nameSpace), null),
+                Street2 = addressNode.GetChildString(XName.Get("street2", nameSpace), null),
                 City = addressNode.GetChildString(XName.Get("city", nameSpace), null),
                 StateOrProvince = addressNode.GetChildString(XName.Get("stateOrProvince", nameSpace), null),
                 Country = addressNode.GetChildString(XName.Get("country", nameSpace), null),

@@ -33,7 +33,7 @@ namespace eBay.Common.eBay.API.Services.Cart
             // <shippingService/>
             if (ShippingService != null)
             {
-                var tmpElem = new XElement(XName.Get("ShippingService", nameSpace));
+                var tmpElem = new XElement(XName.Get("shippingService", nameSpace));
                 requestElem.Add(tmpElem);
 
                 foreach (var service in ShippingService)

@@ -210,17 +210,16 @@ namespace eBay.Common.eBay.API.Services.Deals
             }
 
             // Make our best attempt to get an MSRP, if one doesn't already exist.
-            if (deal.MSRP == null && qty != 0)
+            if (deal.MSRP == null && qty != 0 && deal.CurrentPrice != null)
             {
                 // Savings rate: 1 / (1 - .49) --> 1 / .51 --> 1.96078431 = Arbitrary modifier value.
                 var modifier = 1d / (1d - qty / 100d);
-                // This assumes CurrentPrice was parsed whenever a savings rate is present.
                 var retailPrice = deal.CurrentPrice.Value;
                 deal.MSRP = new AmountType(retailPrice * modifier, deal.CurrentPrice.CurrencyID);
             }
 
             // Build the SavingsRate(String) from the MSRP(Double) if eBay didn't provide one. This happens often.
-            if (qty == 0 && deal.MSRP != null)
+            if (qty == 0 && deal.MSRP != null && deal.CurrentPrice != null)
             {
                 int rate = (int)Math.Round((deal.MSRP.Value - deal.CurrentPrice.Value) / deal.MSRP.Value * 100);
                 // Zero or negative savings leave SavingsRate unset.

@@ -70,12 +70,11 @@ namespace eBay.Common.eBay.API.Services.MobileDeviceNotification
 			if(RequestNode != null)
 			{
 				string language = EbaySettings.Instance.ChosenSiteErrorLanguage;
-				// Replace is called before the empty check, so a null ChosenSiteErrorLanguage
-				// throws here rather than being skipped. An underscore form such as en_US is sent
-				// as en-US.
-				language = language.Replace("_","-");
+				// An empty ChosenSiteErrorLanguage is skipped. An underscore form such as en_US is
+				// sent as en-US.
 				if(!string.IsNullOrEmpty(language))
 				{
+					language = language.Replace("_","-");
 					XElement languageNode = CreateNode("language", language);
 					RequestNode.Add(languageNode);
 				}

@@ -364,11 +364,9 @@ namespace eBay.Common.eBay.API.Services.MobileDeviceNotification
 								break;
 							case "WATCHITM":
 								NotificationPrefs.WatchItem = StateParseHelper(pref);
-								// The code assumes WATCHITM always has a properties node. If one
-								// is missing, the failure lands in the catch block, and every
-								// preference after it in the list goes unparsed.
+								// A WATCHITM with no properties node keeps the default time left.
 								XElement wiNode = pref.Element(serviceNS + "properties");
-								String wiName = wiNode.GetChildString(serviceNS + "name");
+								String wiName = wiNode == null ? null : wiNode.GetChildString(serviceNS + "name");
 								if (wiName == "TimeLeft")
 								{
 									// A value that is missing or not numeric becomes -1.
@@ -378,7 +376,7 @@ namespace eBay.Common.eBay.API.Services.MobileDeviceNotification
 							case "BIDITEM":
 								NotificationPrefs.BidItem = StateParseHelper(pref);
 								XElement biNode = pref.Element(serviceNS + "properties");
-								String biName = biNode.GetChildString(serviceNS + "name");
+								String biName = biNode == null ? null : biNode.GetChildString(serviceNS + "name");
 								if (biName == "TimeLeft")
 								{
 									NotificationPrefs.BidItemTimeLeft = biNode.GetChildInteger(serviceNS + "value", -1);

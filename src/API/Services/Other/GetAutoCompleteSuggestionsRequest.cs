@@ -27,9 +27,8 @@ namespace eBay.Common.eBay.API.Services.Other
 			{
 			    for (int i = 0, len = Math.Min(keyword.Length, 4); i < len; i++)
 			    {
-			        // Characters are taken unchanged, so case and special characters go into the
-			        // path as they are. formatKeyword is not applied.
-			        string c = keyword.Substring(i, 1);
+			        // Each character goes through formatKeyword, so it is lower case and escaped.
+			        string c = formatKeyword(keyword.Substring(i, 1));
 			        buff.Append("/");
 			        buff.Append(c);
 			    }

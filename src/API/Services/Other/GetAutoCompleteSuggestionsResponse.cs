@@ -67,7 +67,7 @@ namespace eBay.Common.eBay.API.Services.Other
 				//The second quote contains our key that we need to work with.
 				String finalKey = hackKey.Substring(hackKey.IndexOf('"') + 1);
 				//The last quote shows finalKey's ending.
-				finalKey = finalKey.Substring(0, finalKey.IndexOf('"'));
+				finalKey = finalKey.Substring(0, Math.Max(finalKey.IndexOf('"'), 0));
 
 				DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(AutoCompleteSet));
 				using (MemoryStream ms = new MemoryStream(UTF8Encoding.UTF8.GetBytes(contentMatch)))
