@@ -597,16 +597,19 @@ namespace eBay.Common.eBay.DataManagers
         {
             lock (this)
             {
+                // A local copy, so a site change or a new reply replacing the field mid-write
+                // cannot mix two sets.
+                Dictionary<string, NameValueList> configurations = _configurations;
                 writer.Write("1.0.0");
                 writer.Write(EbaySettings.Instance.CurrentSiteId.ToString());
-                if (_configurations != null && _configurations.Count > 0)
+                if (configurations != null && configurations.Count > 0)
                 {
-                    writer.Write(_configurations.Count);
-                    Dictionary<string, NameValueList>.KeyCollection names = _configurations.Keys;
+                    writer.Write(configurations.Count);
+                    Dictionary<string, NameValueList>.KeyCollection names = configurations.Keys;
                     foreach (string configName in names)
                     {
                         writer.Write(configName);
-                        NameValueList configuration = _configurations[configName];
+                        NameValueList configuration = configurations[configName];
                         writer.Write(configuration.Count);
                         foreach (NameValue<string> nameValue in configuration)
                         {

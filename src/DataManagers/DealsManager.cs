@@ -106,15 +106,14 @@ namespace eBay.Common.eBay.DataManagers
 
         #region Actions
         /// <summary>
-        /// Only acts when a feed is cached; it cancels pending work, forgets the last success time
-        /// and raises a Clear list change so listeners drop their views.
+        /// Always cancels pending work; when a feed is cached it also forgets it and the last
+        /// success time and raises a Clear list change so listeners drop their views.
         /// </summary>
         protected void ClearAndReset()
         {
+            Reset();
             if (this._dealSections != null)
             {
-                Reset();
-
                 _dealSections.Clear();
                 _dealSections = null;
                 _lastUpdateTime = null;

@@ -156,11 +156,10 @@ namespace eBay.Common.eBay.DataManagers
 
         protected void ClearAndReset()
         {
-            // Does nothing, not even Reset, while the list is null, including when the last load
-            // returned a null list.
+            // Resets even while the list is null, so a first load still pending is cancelled.
+            Reset();
             if(_favoriteSearches != null)
             {
-                Reset();
                 _favoriteSearches.Clear();
                 _favoriteSearches = null;
                 _lastUpdateTime = null;

@@ -151,21 +151,24 @@ namespace eBay.Common.eBay.DataManagers
         }
 
         /// <summary>
-        /// Linear scan without taking _listLock, so it can run while another thread is adding;
-        /// returns the first, that is newest, URL for the key, or null.
+        /// Linear scan under _listLock, so it cannot meet another thread's add; returns the first,
+        /// that is newest, URL for the key, or null.
         /// </summary>
         protected string FindInList(string inKey)
         {
-            if ((_pictureUrlList == null) || (_pictureUrlList.Count == 0))
+            lock (_listLock)
             {
-                return null;
-            }
-
-            foreach (var inTuple in _pictureUrlList)
-            {
-                if (inTuple.Item1 == inKey)
+                if ((_pictureUrlList == null) || (_pictureUrlList.Count == 0))
                 {
-                    return inTuple.Item2;
+                    return null;
+                }
+
+                foreach (var inTuple in _pictureUrlList)
+                {
+                    if (inTuple.Item1 == inKey)
+                    {
+                        return inTuple.Item2;
+                    }
                 }
             }
             return null;

@@ -58,7 +58,10 @@ namespace eBay.Common.eBay.DataManagers
 
         private void EbayEvents_SiteChanged(object sender, EventArgs e)
         {
-            SuggestionsDictionary.Clear();
+            lock (SuggestionsDictionary)
+            {
+                SuggestionsDictionary.Clear();
+            }
         }
 
         private const int kSuggestionsDictionarySizeLimit = 30;
@@ -71,7 +74,7 @@ namespace eBay.Common.eBay.DataManagers
         protected void EbayConnector_GetAutoCompleteSuggestionsRequest_Completed(ApiResponse response)
         {
             GetAutoCompleteSuggestionsResponse dcsResponseTemp = response as GetAutoCompleteSuggestionsResponse;
-            GetAutoCompleteSuggestionsRequest requestTemp = dcsResponseTemp.Request as GetAutoCompleteSuggestionsRequest;
+            GetAutoCompleteSuggestionsRequest requestTemp = response.Request as GetAutoCompleteSuggestionsRequest;
             if (dcsResponseTemp != null)
             {
                 AutoCompleteSet dcsResponse = dcsResponseTemp.Suggestions;
@@ -81,7 +84,10 @@ namespace eBay.Common.eBay.DataManagers
                     // The cache is keyed by the lowercased Key from the response, not by the typed
                     // keyword. A cache hit therefore depends on that key matching the
                     // four-character prefix used for lookup.
-                    ProcessSuggestions(dcsResponse.Key.ToLower(), dcsResponse.WordSuggestions);
+                    lock (SuggestionsDictionary)
+                    {
+                        ProcessSuggestions(dcsResponse.Key.ToLower(), dcsResponse.WordSuggestions);
+                    }
                     FireSearchSuggestionsReady(requestTemp.SenderObject, requestTemp.Keyword, dcsResponse.WordSuggestions);
                 }
             }
@@ -161,13 +167,16 @@ namespace eBay.Common.eBay.DataManagers
 
             //see if a list is immediately available and, if so, return it
             string[] suggestionsTemp;
-            if (SuggestionsDictionary.TryGetValue(keywordPartteTemp.ToLower(), out suggestionsTemp))
+            lock (SuggestionsDictionary)
             {
-                // A cache hit also counts as a use, so it moves the key to the front and protects
-                // it from eviction.
-                UpdateListOrder(keywordPartteTemp.ToLower());
-				LoggingManager.Instance.LogGeneric(LoggingLevel.Debug, this, "GetImmediateSuggestions: immediate results");
-                return suggestionsTemp;
+                if (SuggestionsDictionary.TryGetValue(keywordPartteTemp.ToLower(), out suggestionsTemp))
+                {
+                    // A cache hit also counts as a use, so it moves the key to the front and
+                    // protects it from eviction.
+                    UpdateListOrder(keywordPartteTemp.ToLower());
+                    LoggingManager.Instance.LogGeneric(LoggingLevel.Debug, this, "GetImmediateSuggestions: immediate results");
+                    return suggestionsTemp;
+                }
             }
 
             LoggingManager.Instance.LogGeneric(LoggingLevel.Debug, this, "GetImmediateSuggestions: no immediate results");
@@ -195,7 +204,10 @@ namespace eBay.Common.eBay.DataManagers
 
         public void ClearSuggestions()
         {
-            SuggestionsDictionary.Clear();
+            lock (SuggestionsDictionary)
+            {
+                SuggestionsDictionary.Clear();
+            }
         }
     }
 

@@ -243,6 +243,12 @@ namespace eBay.Common.eBay.DataManagers
                     return;
                 }
 
+                // A reply to an earlier, cancelled request is dropped; the newer one stays pending.
+                if (!ApiResponse.IsResponseCurrent(response, _pendingGetTokenIafRequest))
+                {
+                    return;
+                }
+
                 // A success status without a TokenRef is still treated as a failure. Storing an
                 // empty token would make IsSignedIn false anyway.
                 if (ApiResponse.IsResponseSuccess(successfulResponse) == false || string.IsNullOrEmpty(successfulResponse.TokenRef))

@@ -133,7 +133,7 @@ namespace eBay.Common.eBay.DataManagers
                         // round trip is counted as 200 ms of latency.
                         _networkLatencyTicks = duration.Ticks / 2;
 
-                        long ourTimestampUsedAtServerInTicks = timeResponse.Timestamp.Value.Ticks;
+                        long ourTimestampUsedAtServerInTicks = timeResponse.EbayTime.Value.Ticks;
                         long now = DateTime.UtcNow.Ticks;
                         // offset = server timestamp + latency − device now. If the server reads
                         // 12:00:00.000 with 200 ms latency and the device reads 12:00:05.000, the

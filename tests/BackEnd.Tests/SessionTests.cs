@@ -110,6 +110,13 @@ namespace BackEnd.Tests
                 Assert.False(Users.IsSigningIn);
                 System.Threading.Thread.Sleep(1000);
                 Assert.False(Users.IsSignedIn);
+
+                Users.SignIn("alice", "alice-pass");
+                Users.CancelSignIn();
+                Users.SignIn("bob", "bob-pass");
+                TestHost.Until(() => Users.IsSignedIn);
+                Assert.Equal("bob", Users.CurrentUserName);
+                TestHost.SignIn("alice", "alice-pass");
             }
             finally
             {
