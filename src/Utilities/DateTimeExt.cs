@@ -18,7 +18,7 @@ namespace eBay.Common.eBay.Utilities
         /// </summary>
         public static String ToISO8601(this DateTime dateTime)
         {
-            return dateTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            return dateTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

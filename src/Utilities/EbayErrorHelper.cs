@@ -73,11 +73,15 @@ namespace eBay.Common.eBay.Utilities
                 else if (errorCode == EbayErrorCodes.kGenericTradingError && !String.IsNullOrEmpty(response2.UglyErrorKey))
                 {
                     // The error key comes from the response and may not exist in the error
-                    // strings; if the lookup throws, the service's own long message is used
-                    // instead.
+                    // strings; if the lookup finds nothing or throws, the service's own long
+                    // message is used instead.
                     try
                     {
                         longMessage = global::eBay.Common.eBay.Resources.ErrorStrings.ResourceManager.GetString(response2.UglyErrorKey);
+                        if (String.IsNullOrEmpty(longMessage))
+                        {
+                            longMessage = response2.LongErrorMessage;
+                        }
                     }
                     catch (Exception)
                     {

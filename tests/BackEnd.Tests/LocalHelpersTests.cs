@@ -87,6 +87,8 @@ namespace BackEnd.Tests
             Assert.Equal("The user ID or password you entered is incorrect. (T35)",
                 EbayErrorHelper.GetUserFriendlyApiErrorMessage(TradingError("35")));
             Assert.Equal("Service text. (T12345)", EbayErrorHelper.GetUserFriendlyApiErrorMessage(TradingError("12345")));
+            Assert.Equal("Service text. (T36)", EbayErrorHelper.GetUserFriendlyApiErrorMessage(TradingError("36", "no.such.key")));
+            Assert.Equal("Service text. (T5)", EbayErrorHelper.GetUserFriendlyApiErrorMessage(TradingError("T5")));
             Assert.Equal("The quantity you entered isn't available. (T79)", EbayErrorHelper.GetUserFriendlyApiErrorMessage(TradingError("79", "3")));
             Assert.Null(EbayErrorHelper.GetUserFriendlyApiErrorMessage(null));
         }
@@ -176,7 +178,11 @@ namespace BackEnd.Tests
         public async Task FileUtilityWritesReadsAndDeletes()
         {
             var location = new EbayLocation { Country = "US", PostalCode = "95125", TestedForSearch = true };
+            Assert.Null(await FileUtility.WriteToLocalFolderAsync(new EbayLocation { Country = "United States", PostalCode = "95125-0001" }, "location.bin"));
             Assert.Null(await FileUtility.WriteToLocalFolderAsync(location, "location.bin"));
+            var written = new MemoryStream();
+            location.Write(new BinaryWriter(written));
+            Assert.Equal(written.Length, new FileInfo(Path.Combine(Windows.Storage.ApplicationData.Current.LocalFolder.Path, "location.bin")).Length);
             var read = new EbayLocation();
             Assert.Null(await FileUtility.ReadFromLocalFolderAsync(read, "location.bin", true));
             Assert.Equal("95125", read.PostalCode);

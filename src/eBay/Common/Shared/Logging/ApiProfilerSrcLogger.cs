@@ -175,9 +175,9 @@ namespace eBay.Common.Shared.Logging
                         }
 
                         // ElapsedTime.Value throws if the response has no elapsed time.
-                        // Milliseconds is only the 0–999 component, so 2.5 s shows as 500ms.
+                        // The whole time is given in milliseconds, so 2.5 s shows as 2500ms.
                         resultMessage = String.Format(FormatOutput,
-                            name, stats.Count, inResponse != null ? inResponse.ElapsedTime.Value.Milliseconds : 0,
+                            name, stats.Count, inResponse != null ? (long)inResponse.ElapsedTime.Value.TotalMilliseconds : 0,
                             stats.RequestBytes, stats.ResponseBytes, stats.ErrorCount);
                     }
                 }
@@ -195,11 +195,15 @@ namespace eBay.Common.Shared.Logging
             StringBuilder results = new StringBuilder();
             if (results != null)
             {
-                // The start time is read before the lock is taken, while the first call sets it
-                // inside the lock.
-                TimeSpan span = DateTime.Now - _startTime;
+                // The first call sets the start time inside the lock, so it is read there too.
+                DateTime startTime;
+                lock (_lockObject)
+                {
+                    startTime = _startTime;
+                }
+                TimeSpan span = DateTime.Now - startTime;
                 results.AppendFormat(FormatTitle,
-                    _startTime.ToString("d"), _startTime.ToString("t"),
+                    startTime.ToString("d"), startTime.ToString("t"),
                     span.Days, span.Hours, span.Minutes, span.Seconds);
                 results.AppendLine();
 

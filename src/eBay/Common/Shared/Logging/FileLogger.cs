@@ -73,8 +73,8 @@ namespace eBay.Common.Shared.Logging
         protected override void OnResume()
         {
             _terminate = false;
-            // The terminate event is not reset here, so a resumed loop's wait on it returns at
-            // once.
+            // The terminate event is reset here, so the resumed loop waits for the next suspend.
+            _terminateEvent.Reset();
             Task.Run(() =>
             {
                 try
@@ -108,14 +108,21 @@ namespace eBay.Common.Shared.Logging
                     //the list the other thread is acquiring
                     _listLock.Wait();
                     // Every queued message is written while the lock is held, so WriteLine callers
-                    // block until the whole batch is on disk.
-                    foreach (string message in _messageList)
+                    // block until the whole batch is on disk. A failed write drops the batch and
+                    // still releases the lock.
+                    try
                     {
-                        await WriteMessageToLog(message);
+                        foreach (string message in _messageList)
+                        {
+                            await WriteMessageToLog(message);
+                        }
                     }
-                    _messageList.Clear();
-                    _listHasDataEvent.Reset();
-                    _listLock.Release();
+                    finally
+                    {
+                        _messageList.Clear();
+                        _listHasDataEvent.Reset();
+                        _listLock.Release();
+                    }
 
                     if (_terminate)
                     {
@@ -142,9 +149,9 @@ namespace eBay.Common.Shared.Logging
             get 
             {
                 var localFolderPath = ApplicationData.Current.TemporaryFolder.Path;
-                // The name is appended with no separator, so the result depends on whether the
-                // folder path ends with one.
-                localFolderPath += _logFile;
+                // Combined, so the result is the same whether or not the folder path ends with a
+                // separator.
+                localFolderPath = System.IO.Path.Combine(localFolderPath, _logFile);
                 return localFolderPath;
             }
             

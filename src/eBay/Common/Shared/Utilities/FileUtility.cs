@@ -43,8 +43,8 @@ namespace eBay.Common.Shared.Utilities
         }
 
         /// <summary>
-        /// Saves ibs to the named file, creating it if absent. Returns null on success, otherwise
-        /// the caught exception.
+        /// Saves ibs to the named file, replacing any earlier one. Returns null on success,
+        /// otherwise the caught exception.
         /// </summary>
         public static async Task<Exception> WriteToLocalFolderAsync(IBinarySerializable ibs, string fileName)
         {
@@ -52,7 +52,7 @@ namespace eBay.Common.Shared.Utilities
             try
             {
                 StorageFolder storageFolder = ApplicationData.Current.LocalFolder;
-                StorageFile tStorageFile = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.OpenIfExists);
+                StorageFile tStorageFile = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.ReplaceExisting);
                 if (tStorageFile != null)
                 {
                     using (Stream stream = await tStorageFile.OpenStreamForWriteAsync())
