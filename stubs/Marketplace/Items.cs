@@ -82,6 +82,12 @@ namespace Marketplace
                     auction ? Amount("MinimumToBid", item, MinimumToBid(item)) : null,
                     high == null ? null : new XElement(Urn + "HighBidder", new XElement(Urn + "UserID", high.Buyer.Id)),
                     new XElement(Urn + "QuantitySold", QuantitySold(item))),
+                !details ? null : new XElement(Urn + "ShippingDetails",
+                    new XElement(Urn + "ShippingType", item["shippingType"]),
+                    new XElement(Urn + "ShippingServiceOptions",
+                        new XElement(Urn + "ShippingService", ShippingServiceOf(item)),
+                        Amount("ShippingServiceCost", item, item.Shipping)),
+                    (item["exclude"] ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(c => new XElement(Urn + "ExcludeShipToLocation", c))),
                 !details ? null : new XElement(Urn + "WatchCount", item["watchers"]),
                 !details ? null : new XElement(Urn + "HitCount", item["views"]));
         }

@@ -46,6 +46,10 @@ namespace BackEnd.Tests
             var full = TestHost.Send<GetItemResponse>(new GetItemRequest("110004"));
             full.UpdateItemProperties(ref item);
             Assert.Equal(1.00, item.BidIncrement.Value);
+            Assert.True(item.HasShipping);
+            var bench = new EbayItem();
+            TestHost.Send<GetItemResponse>(new GetItemRequest("120002")).UpdateItemProperties(ref bench);
+            Assert.False(bench.HasShipping);
 
             var costs = TestHost.Send<GetShippingCostsResponse>(new GetShippingCostsRequest("110004"));
             Assert.True(costs.UpdateItem(ref item));

@@ -43,8 +43,8 @@ namespace eBay.Common.Shared.Utilities
         }
 
         /// <summary>
-        /// Saves ibs to the named file, replacing any earlier one. Returns null on success,
-        /// otherwise the caught exception.
+        /// Saves ibs to the named file, creating it if absent and cutting off what an earlier,
+        /// longer write left. Returns null on success, otherwise the caught exception.
         /// </summary>
         public static async Task<Exception> WriteToLocalFolderAsync(IBinarySerializable ibs, string fileName)
         {
@@ -52,7 +52,7 @@ namespace eBay.Common.Shared.Utilities
             try
             {
                 StorageFolder storageFolder = ApplicationData.Current.LocalFolder;
-                StorageFile tStorageFile = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.ReplaceExisting);
+                StorageFile tStorageFile = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.OpenIfExists);
                 if (tStorageFile != null)
                 {
                     using (Stream stream = await tStorageFile.OpenStreamForWriteAsync())
@@ -60,6 +60,7 @@ namespace eBay.Common.Shared.Utilities
                     {
                         ibs.Write(binaryWriter);
                         binaryWriter.Flush();
+                        stream.SetLength(stream.Position);
                     }
                 }
             }
