@@ -296,7 +296,6 @@ namespace eBay.Common.eBay.API.Models
                                                 {
                                                         bool found = false;
                                                         int offerIndex = 0;
-                                                        offerIndex = 0;
                                                         for (; offerIndex < buyerCounterOffers.Count; offerIndex++)
                                                         {
                                                                 if (buyerCounterOffers[offerIndex].Status == BestOfferStatusType.Accepted)

@@ -503,9 +503,7 @@ namespace eBay.Common.eBay.API.Models
             {
                 // Set by hand rather than through SetProperty so the dependent flags that read
                 // this value are also notified.
-                var oldValue = _buyItNowAvailable;
-                var newValue = value;
-                if (oldValue != newValue)
+                if (_buyItNowAvailable != value)
                 {
                     _buyItNowAvailable = value;
                     OnPropertyChanged("BuyItNowAvailable");

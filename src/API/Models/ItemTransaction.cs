@@ -140,7 +140,7 @@ namespace eBay.Common.eBay.API.Models
         {
             get
             {
-                return (ShippedTime == null ? false : true);
+                return ShippedTime != null;
             }
         }
 
@@ -148,7 +148,7 @@ namespace eBay.Common.eBay.API.Models
         {
             get
             {
-                return (this.PaidStatus == PaidStatusType.Refunded ? true : false);
+                return this.PaidStatus == PaidStatusType.Refunded;
             }
         }
 

@@ -95,18 +95,17 @@ namespace eBay.Common.eBay.API.Models.Finding
         /// </summary>
         public int GetMaxDistance(List<int> validDistances)
         {
-            int maxDis = 0;
             if (MaxDistance > 0 && validDistances != null)
             {
-                foreach (int dis in validDistances)
+                foreach (int distance in validDistances)
                 {
-                    if (MaxDistance <= dis)
+                    if (MaxDistance <= distance)
                     {
-                        return dis;
+                        return distance;
                     }
                 }
             }
-            return maxDis;
+            return 0;
         }
 
         /// <summary>
@@ -547,12 +546,11 @@ namespace eBay.Common.eBay.API.Models.Finding
         /// </summary>
         public bool HasCondition(string conditionId)
         {
-            var strCheck = conditionId;
-            if (!string.IsNullOrEmpty(strCheck))
+            if (!string.IsNullOrEmpty(conditionId))
             {
                 if (this.HasConditions)
                 {
-                    if (this.ConditionIdList.Contains(strCheck)) return true;
+                    if (this.ConditionIdList.Contains(conditionId)) return true;
                 }
             }
             return false;
@@ -632,12 +630,11 @@ namespace eBay.Common.eBay.API.Models.Finding
         /// <summary>
         /// Checks if the give itemConditionID is new.
         /// </summary>
-        /// <param name="inId">The in identifier.</param>
+        /// <param name="id">The condition identifier.</param>
         /// <returns></returns>
-        public static bool IsNew(string inId)
+        public static bool IsNew(string id)
         {
             // Matches the "New" alias or any of the listed numeric ids, ignoring case.
-            string id = inId;
             if (!string.IsNullOrEmpty(id))
             {
                 if (
@@ -656,11 +653,10 @@ namespace eBay.Common.eBay.API.Models.Finding
         /// <summary>
         /// Checks if the given conditionID is used.
         /// </summary>
-        /// <param name="inId">The in identifier.</param>
+        /// <param name="id">The condition identifier.</param>
         /// <returns>true if used</returns>
-        public static bool IsUsed(string inId)
+        public static bool IsUsed(string id)
         {
-            string id = inId;
             if (!string.IsNullOrEmpty(id))
             {
                 if (
