@@ -37,8 +37,7 @@ namespace eBay.Common.eBay.API.Models
         }
 
         /// <summary>
-        /// Both branches use the same rule; the only difference is that string values are compared
-        /// through a cast.
+        /// Both branches use the same rule.
         /// </summary>
         public override Boolean Equals(object obj)
         {
@@ -54,7 +53,7 @@ namespace eBay.Common.eBay.API.Models
             var that = obj as NameValue<T>;
             if (that.Value != null && that.Value is String)
             {
-                return String.Equals(this.Name, that.Name) && Object.Equals((String)(object)this.Value, (String)(object)that.Value);
+                return String.Equals(this.Name, that.Name) && Object.Equals(this.Value, that.Value);
             }
             else
             {

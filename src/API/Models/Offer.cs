@@ -67,9 +67,7 @@ namespace eBay.Common.eBay.API.Models
         /// </summary>
         public int Quantity
         {
-            // The explicit type argument has the same effect as the inferred call used in other
-            // setters.
-            set { SetProperty<int>(ref _quantity, value); }
+            set { SetProperty(ref _quantity, value); }
             get { return _quantity; }
         }
 

@@ -5,6 +5,7 @@ using System.Text;
 
 using eBay.Common.Shared;
 using eBay.Common.eBay.DataManagers;
+using eBay.Common.eBay.Resources;
 
 namespace eBay.Common.eBay.API.Models
 {
@@ -143,7 +144,7 @@ namespace eBay.Common.eBay.API.Models
         public override string ToString()
         {
             if (WillNotShip)
-                return global::eBay.Common.eBay.Resources.CommonStrings.ShippingRegionWillNotShip;
+                return CommonStrings.ShippingRegionWillNotShip;
 
             StringBuilder sb = new StringBuilder();
 
@@ -159,7 +160,7 @@ namespace eBay.Common.eBay.API.Models
                 {
                     regionCode = string.Format("ShippingRegion{0}", region);
 
-                    display = global::eBay.Common.eBay.Resources.CommonStrings.ResourceManager.GetString(regionCode);
+                    display = CommonStrings.ResourceManager.GetString(regionCode);
                 }
                 catch (Exception)
                 {
@@ -182,9 +183,7 @@ namespace eBay.Common.eBay.API.Models
 
         public static ShippingLocationSet InitWithLocationArray( string[] locations )
         {
-            ShippingLocationSet set = new ShippingLocationSet(locations);
-
-            return set;
+            return new ShippingLocationSet(locations);
         }
         #endregion
     }

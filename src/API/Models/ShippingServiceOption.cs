@@ -1,4 +1,5 @@
 using System;
+using eBay.Common.eBay.Resources;
 
 namespace eBay.Common.eBay.API.Models
 {
@@ -124,10 +125,10 @@ namespace eBay.Common.eBay.API.Models
 
                 if (this.IsFreight)
                 {
-                    return global::eBay.Common.eBay.Resources.CommonStrings.ShippingTypeCalculated;
+                    return CommonStrings.ShippingTypeCalculated;
                 }
 
-                return global::eBay.Common.eBay.Resources.CommonStrings.ShippingTypeFree;
+                return CommonStrings.ShippingTypeFree;
             }
         }
     }

@@ -281,7 +281,7 @@ namespace eBay.Common.eBay.API.Models.MobileDeviceNotification
             // from the stream bypass the interval snapping.
             if (dataVersion != 1)
             {
-                System.Diagnostics.Debug.WriteLine("Bad NotificationPrefs data version = " + dataVersion);
+                Debug.WriteLine("Bad NotificationPrefs data version = " + dataVersion);
                 return;
             }
             _outbid = reader.ReadBoolean();
@@ -340,7 +340,7 @@ namespace eBay.Common.eBay.API.Models.MobileDeviceNotification
             if (_timeIntervals == null)
             {
                 var list = new List<int>();
-                list.Add(5);
+                list.Add(kMinimumTimeLeft);
                 list.Add(10);
                 list.Add(NotificationPrefs.kDefaultTimeLeft);
                 list.Add(30);

@@ -19,7 +19,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
         /// The format version for session records. Any change to the field order in Write or Read
         /// must come with a change to this value.
         /// </summary>
-        private const int TrackingSessionPackageBinaryDataStorageType = 1;
+        private const int TrackingSessionBinaryDataStorageType = 1;
 
         #endregion
 
@@ -187,7 +187,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
         public void Write(BinaryWriter writer)
         {
             // Write a version
-            writer.Write(TrackingSession.TrackingSessionPackageBinaryDataStorageType);
+            writer.Write(TrackingSession.TrackingSessionBinaryDataStorageType);
 
             // The descriptive strings below may be empty.
 
@@ -232,7 +232,7 @@ namespace eBay.Common.eBay.API.Models.Tracking
         {
             int version = reader.ReadInt32();
 
-            if (version != TrackingSession.TrackingSessionPackageBinaryDataStorageType)
+            if (version != TrackingSession.TrackingSessionBinaryDataStorageType)
             {
                 // ERROR - means application cannot load or save offline data properly.
                 throw new InvalidDataException("Unknown tracking session version " + version);
