@@ -194,7 +194,7 @@ namespace eBay.Common.eBay.API.Services.Base
         /// Every node created through CreateNode is placed in this namespace, so it must be the
         /// service's target namespace.
         /// </summary>
-        public XmlApiRequest(System.Xml.Linq.XNamespace serviceNamespace)
+        public XmlApiRequest(XNamespace serviceNamespace)
             : base()
         {
             _serviceNS = serviceNamespace;
@@ -317,7 +317,7 @@ namespace eBay.Common.eBay.API.Services.Base
                 // declared on the root so child elements serialise with short prefixes.
                 XNamespace soapNS = "http://www.w3.org/2003/05/soap-envelope";
 
-                _rootNode = new XElement(XName.Get("Envelope", "http://www.w3.org/2003/05/soap-envelope"),
+                _rootNode = new XElement(soapNS + "Envelope",
                         new XAttribute(XNamespace.Xmlns + "soap", soapNS),
                         new XAttribute(XNamespace.Xmlns + "ser", _serviceNS)
                     );
@@ -328,7 +328,7 @@ namespace eBay.Common.eBay.API.Services.Base
 
                 _xmlBody.Add(_rootNode);
 
-                _soapBodyNode = new XElement(XName.Get("Body", "http://www.w3.org/2003/05/soap-envelope"));
+                _soapBodyNode = new XElement(soapNS + "Body");
                 _rootNode.Add(_soapBodyNode);
             }
         }

@@ -113,12 +113,12 @@ namespace eBay.Common.eBay.API.Services.Shopping
             if (shippingCostSummary != null)
             {
                 item.ShippingType = shippingCostSummary.GetChildString(ns + "ShippingType").ToShippingType(ShippingTypes.Unknown);
-                AmountType sippingServiceCost = ModelBuilder.ToAmountType(shippingCostSummary.Element(serviceNS + "ShippingServiceCost"));
-                if (sippingServiceCost != null)
+                AmountType shippingServiceCost = ModelBuilder.ToAmountType(shippingCostSummary.Element(serviceNS + "ShippingServiceCost"));
+                if (shippingServiceCost != null)
                 {
                     item.MyEbayShippingServiceOptions = new List<MyEbayShippingServiceOption>();
                     var so = new MyEbayShippingServiceOption();
-                    so.ShippingServiceCost = sippingServiceCost;
+                    so.ShippingServiceCost = shippingServiceCost;
                     so.LocalPickup = false;
                     item.MyEbayShippingServiceOptions.Add(so);
                 }

@@ -115,9 +115,7 @@ namespace eBay.Common.eBay.API.Services.Shopping
         public bool HasShippingWarning
         {
             // True when the reply carries the warning with code "10.94".
-            get { bool ret = HasWarning("10.94");
-                return ret;
-            }
+            get { return HasWarning("10.94"); }
         }
 
         #endregion

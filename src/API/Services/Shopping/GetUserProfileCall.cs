@@ -283,11 +283,11 @@ namespace eBay.Common.eBay.API.Services.Shopping
                 return 0;
             }
 
-            foreach (Tuple<int, int> temp in inList)
+            foreach (Tuple<int, int> period in inList)
             {
-                if (temp.Item1 == inNumberOfDays)
+                if (period.Item1 == inNumberOfDays)
                 {
-                    return temp.Item2;
+                    return period.Item2;
                 }
             }
 
@@ -369,35 +369,35 @@ namespace eBay.Common.eBay.API.Services.Shopping
                 theUser.Negative6MO = GetNegativeFeedbackCount(180);
                 theUser.Negative12MO = GetNegativeFeedbackCount(365);
 
-                Tuple<String, double, int> temp;
+                Tuple<String, double, int> ratingData;
                 // These detail names must match RatingDetail text exactly, since the comparison is
                 // an ordinal string equality.
-                temp = GetRatingData("ItemAsDescribed");
-                if (temp != null)
+                ratingData = GetRatingData("ItemAsDescribed");
+                if (ratingData != null)
                 {
-                    theUser.SellerItemAsDescribedNumber = temp.Item3;
-                    theUser.SellerItemAsDescribedStarRate = temp.Item2;
+                    theUser.SellerItemAsDescribedNumber = ratingData.Item3;
+                    theUser.SellerItemAsDescribedStarRate = ratingData.Item2;
                 }
 
-                temp = GetRatingData("Communication");
-                if (temp != null)
+                ratingData = GetRatingData("Communication");
+                if (ratingData != null)
                 {
-                    theUser.SellerCommunicationNumber = temp.Item3;
-                    theUser.SellerCommunicationStarRate = temp.Item2;
+                    theUser.SellerCommunicationNumber = ratingData.Item3;
+                    theUser.SellerCommunicationStarRate = ratingData.Item2;
                 }
 
-                temp = GetRatingData("ShippingTime");
-                if (temp != null)
+                ratingData = GetRatingData("ShippingTime");
+                if (ratingData != null)
                 {
-                    theUser.SellerShippingTimeNumber = temp.Item3;
-                    theUser.SellerShippingTimeStarRate = temp.Item2;
+                    theUser.SellerShippingTimeNumber = ratingData.Item3;
+                    theUser.SellerShippingTimeStarRate = ratingData.Item2;
                 }
 
-                temp = GetRatingData("ShippingAndHandlingCharges");
-                if (temp != null)
+                ratingData = GetRatingData("ShippingAndHandlingCharges");
+                if (ratingData != null)
                 {
-                    theUser.SellerShippingChargesNumber = temp.Item3;
-                    theUser.SellerShippingChargesStarRate = temp.Item2;
+                    theUser.SellerShippingChargesNumber = ratingData.Item3;
+                    theUser.SellerShippingChargesStarRate = ratingData.Item2;
                 }
             }
 

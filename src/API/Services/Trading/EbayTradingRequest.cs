@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using eBay.Common.eBay.API.Models;
+using eBay.Common.eBay.API.Services.Base;
 using System.Xml.Linq;
 
 namespace eBay.Common.eBay.API.Services.Trading
@@ -8,7 +9,7 @@ namespace eBay.Common.eBay.API.Services.Trading
     /// <summary>
     /// Base EBL-compliant request for eBay EBL web service calls. Subclass this for specific API requests
     /// </summary>
-    public class EbayTradingRequest : global::eBay.Common.eBay.API.Services.Base.EbayRequest
+    public class EbayTradingRequest : EbayRequest
     {
         /// <summary>
         /// This element is used for sellers' convenience. It specifies fields to retrieve in the response.

@@ -245,7 +245,7 @@ namespace eBay.Common.eBay.API.Services.Trading
                         {
                             // Only the exact text "true" enables best offers; when the element is
                             // missing, the previous value is kept.
-                            item.BestOfferEnabled = (currentBestOfferEnabled.Value == "true") ? true : false;
+                            item.BestOfferEnabled = currentBestOfferEnabled.Value == "true";
                         }
                         if (haveBestOffer)
                         {

@@ -3,12 +3,6 @@ using System.Xml.Linq;
 using eBay.Common.Shared.Logging;
 
 namespace eBay.Common.eBay.API.Services.Trading {
-    #region
-
-    using System;
-
-    #endregion
-
     /// <summary>
     /// Base for the request variants; defaults gallery images to 140.
     /// </summary>
