@@ -46,25 +46,25 @@ namespace eBay.Common.eBay.API.Services.Cart
         protected XElement LineItemInputToNode(LineItemInput input)
         {
             string serviceNamespace = _serviceNS.ToString();
-            var address = new XElement(XName.Get(CartConstants.kLineItemInput, serviceNamespace));
-            address.Add(LineItemIdentifierToNode(input.LineItemIdentifier));
-            address.Add(SimpleValueToNode<int>(CartConstants.kRequestedQuantity, input.RequestedQuantity));
+            var lineItemInput = new XElement(XName.Get(CartConstants.kLineItemInput, serviceNamespace));
+            lineItemInput.Add(LineItemIdentifierToNode(input.LineItemIdentifier));
+            lineItemInput.Add(SimpleValueToNode<int>(CartConstants.kRequestedQuantity, input.RequestedQuantity));
 
-            return address;
+            return lineItemInput;
         }
 
         protected XElement LineItemIdentifierToNode(LineItemIdentifier identifier)
         {
             string serviceNamespace = _serviceNS.ToString();
 
-            var getItLines = new XElement(XName.Get(CartConstants.kLineItemIdentifier, serviceNamespace));
+            var lineItemIdentifier = new XElement(XName.Get(CartConstants.kLineItemIdentifier, serviceNamespace));
             XElement domain = new XElement(XName.Get(CartConstants.kDomain, serviceNamespace));
             domain.Value = identifier.Domain;
-            getItLines.Add(domain);
+            lineItemIdentifier.Add(domain);
 
             XElement baseIdentifier = new XElement(XName.Get(CartConstants.kBaseIdentifier, serviceNamespace));
             baseIdentifier.Value = identifier.BaseIdentifier;
-            getItLines.Add(baseIdentifier);
+            lineItemIdentifier.Add(baseIdentifier);
 
             // A null extended identifier leaves the element out, so items with no extended
             // identifier are sent with domain and baseIdentifier only.
@@ -72,10 +72,10 @@ namespace eBay.Common.eBay.API.Services.Cart
             {
                 XElement extendedIdentifier = new XElement(XName.Get(CartConstants.kExtendedIdentifier, serviceNamespace));
                 extendedIdentifier.Value = identifier.ExtendedIdentifier;
-                getItLines.Add(extendedIdentifier);
+                lineItemIdentifier.Add(extendedIdentifier);
             }
 
-            return getItLines;
+            return lineItemIdentifier;
         }
 
         /// <summary>
@@ -210,8 +210,8 @@ namespace eBay.Common.eBay.API.Services.Cart
 
             ShoppingCart result = new ShoppingCart();
 
-            XElement serverNode = cartNode.Element(XName.Get(CartConstants.kCartIdentifier, serviceNamespace));
-            result.CartIdentifier = serverNode.Value;
+            XElement cartIdentifierNode = cartNode.Element(XName.Get(CartConstants.kCartIdentifier, serviceNamespace));
+            result.CartIdentifier = cartIdentifierNode.Value;
 
             // Mandatory in cartnode
             XElement groupNode = cartNode.Element(XName.Get(CartConstants.kGroup, serviceNamespace));
@@ -237,7 +237,7 @@ namespace eBay.Common.eBay.API.Services.Cart
         /// </summary>
         public Address AddressFromNode(XElement addressNode, string nameSpace)
         {
-            Address result = new Address()
+            return new Address()
             {
                 Name = addressNode.GetChildString(XName.Get("name", nameSpace), null),
                 Street1 = addressNode.GetChildString(XName.Get("street1", nameSpace), null),
@@ -247,7 +247,6 @@ namespace eBay.Common.eBay.API.Services.Cart
                 Country = addressNode.GetChildString(XName.Get("country", nameSpace), null),
                 PostalCode = addressNode.GetChildString(XName.Get("postalCode", nameSpace), null)
             };
-            return result;
         }
         #endregion
 
@@ -288,7 +287,7 @@ namespace eBay.Common.eBay.API.Services.Cart
         public TotalSummary TotalSummaryFromNode(XElement totalSummaryNode)
         {
 
-            TotalSummary result = new TotalSummary()
+            return new TotalSummary()
             {
                 PriceSubtotal = AmountFromNode(GetNode(totalSummaryNode, CartConstants.kPriceSubtotal)),
                 TaxSubtotal = AmountFromNode(GetNode(totalSummaryNode, CartConstants.kTaxSubtotal)),
@@ -299,7 +298,6 @@ namespace eBay.Common.eBay.API.Services.Cart
                 AdjustmentsSubtotal = AmountFromNode(GetNode(totalSummaryNode, CartConstants.kAdjustmentsSubtotal)),
                 IncentiveTotal = AmountFromNode(GetNode(totalSummaryNode, CartConstants.kIncentiveSubtotal))
             };
-            return result;
         }
         #endregion
 
@@ -352,10 +350,7 @@ namespace eBay.Common.eBay.API.Services.Cart
         #region UserFromNode
         public EbayUser UserFromNode(XElement userNode)
         {
-            string serviceNamespace = serviceNS.ToString();
-            EbayUser result = new EbayUser(null);
-
-            return result;
+            return new EbayUser(null);
         }
         #endregion
 
@@ -389,9 +384,7 @@ namespace eBay.Common.eBay.API.Services.Cart
             // locale.
             double amountVal = Double.Parse(amountNode.Value, CultureInfo.InvariantCulture);
 
-            AmountType result = new AmountType(amountVal, amountCurrencyIDStr);
-
-            return result;
+            return new AmountType(amountVal, amountCurrencyIDStr);
 
         }
         #endregion
@@ -477,9 +470,7 @@ namespace eBay.Common.eBay.API.Services.Cart
         public XElement GetNode(XElement parent, string name)
         {
             string serviceNamespace = serviceNS.ToString();
-            XElement contentNode = parent.Element(XName.Get(name, serviceNamespace));
-                             
-            return contentNode;
+            return parent.Element(XName.Get(name, serviceNamespace));
         }
         #endregion
         
@@ -494,9 +485,9 @@ namespace eBay.Common.eBay.API.Services.Cart
     /// </summary>
     public class CreateCartResponse : EbayCartResponse
     {
-        public global::eBay.Common.eBay.API.Models.Cart.ShoppingCart Cart;
+        public ShoppingCart Cart;
 
-        #region method SetupFromResponse/0
+        #region SetupFromResponse
         /// <summary>
         /// On success the reply must contain cartResponse/cart, because both are read without null
         /// checks. On failure, OperationErrors is set only when the operationErrors element exists.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using eBay.Common.eBay.API.Models.Cart;
@@ -9,7 +10,7 @@ namespace eBay.Common.eBay.API.Services.Cart
     /// </summary>
     public class UpdateCartRequest : EBayCartRequest
     {
-        public global::System.Collections.Generic.List<global::eBay.Common.eBay.API.Models.Cart.ShippingService> ShippingService;
+        public List<ShippingService> ShippingService;
         public string CartIdentifier;
 
         public UpdateCartRequest()
@@ -33,23 +34,23 @@ namespace eBay.Common.eBay.API.Services.Cart
             // <shippingService/>
             if (ShippingService != null)
             {
-                var tmpElem = new XElement(XName.Get("shippingService", nameSpace));
-                requestElem.Add(tmpElem);
+                var shippingServiceElem = new XElement(XName.Get("shippingService", nameSpace));
+                requestElem.Add(shippingServiceElem);
 
                 foreach (var service in ShippingService)
                 {
-                    var itemShippingServiceElem = new XElement(XName.Get("itemShippingService", nameSpace));
-                    tmpElem.Add(itemShippingServiceElem);
+                    var itemShippingServiceElem = new XElement(XName.Get(CartConstants.kItemShippingService, nameSpace));
+                    shippingServiceElem.Add(itemShippingServiceElem);
 
                     // One itemShippingService child per entry, each holding only the identifier.
-                    itemShippingServiceElem.Add(SimpleValueToNode<string>("shippingServiceIdentifier", service.ShippingServiceIdentifier));
+                    itemShippingServiceElem.Add(SimpleValueToNode<string>(CartConstants.kShippingServiceIdentifier, service.ShippingServiceIdentifier));
                 }
             }
 
             // <cartIdentifier/>
             if (CartIdentifier != null)
             {
-                requestElem.Add(SimpleValueToNode<string>("cartIdentifier", CartIdentifier));
+                requestElem.Add(SimpleValueToNode<string>(CartConstants.kCartIdentifier, CartIdentifier));
             }
             // Appended last, after base.BuildRequest has set up the SOAP body node.
             _soapBodyNode.Add(requestElem);

@@ -1,9 +1,6 @@
-#region
-
 using System.Xml.Linq;
+using eBay.Common.eBay.API.Models.Cart;
 using eBay.Common.eBay.API.Support;
-
-#endregion
 
 namespace eBay.Common.eBay.API.Services.Cart
 {
@@ -12,7 +9,7 @@ namespace eBay.Common.eBay.API.Services.Cart
     /// </summary>
     public class UpdateCartResponse : EbayCartResponse
     {
-        public global::eBay.Common.eBay.API.Models.Cart.ShoppingCart Cart;
+        public ShoppingCart Cart;
 
         internal override void SetupFromResponse()
         {
