@@ -16,7 +16,7 @@ namespace eBay.Common.eBay.API.Services.CommonMobileApp
         /// requestName becomes the root element name of the XML body.
         /// </summary>
         public CommonMobileAppRequest(string requestName)
-            : base(requestName, (XNamespace)"http://www.ebay.com/marketplace/mobileor/v1/commonservices")
+            : base(requestName, "http://www.ebay.com/marketplace/mobileor/v1/commonservices")
         {
         }
 

@@ -17,7 +17,7 @@ namespace eBay.Common.eBay.API.Services.CommonMobileApp
     public class CommonMobileAppResponse : EbayResponse
     {
         public CommonMobileAppResponse()
-            : base((XNamespace)"http://www.ebay.com/marketplace/mobileor/v1/commonservices")
+            : base("http://www.ebay.com/marketplace/mobileor/v1/commonservices")
         {
         }
 

@@ -31,15 +31,15 @@ namespace eBay.Common.eBay.API.Services.CommonMobileApp
             XElement element;
 
             // items
-            XElement endNode = new XElement(_serviceNS + "items");
+            XElement listNode = new XElement(_serviceNS + "items");
             // A freshly built element is never null, so this block always runs.
-            if (endNode != null)
+            if (listNode != null)
             {
                 // itemId
                 if (!string.IsNullOrEmpty(ItemId))
                 {
                     element = new XElement(_serviceNS + "itemId", ItemId);
-                    endNode.Add(element);
+                    listNode.Add(element);
                 }
 
                 // transactionId
@@ -51,21 +51,21 @@ namespace eBay.Common.eBay.API.Services.CommonMobileApp
                 {
                     element = new XElement(_serviceNS + "transactionId", "-1");
                 }
-                endNode.Add(element);
+                listNode.Add(element);
 
                 // itemVariationId
                 element = new XElement(_serviceNS + "itemVariationId", "0");
-                endNode.Add(element);
+                listNode.Add(element);
 
                 // quantity
                 element = new XElement(_serviceNS + "quantity", Quantity.ToString());
-                endNode.Add(element);
+                listNode.Add(element);
 
                 // entityType
                 element = new XElement(_serviceNS + "entityType", "ITEM");
-                endNode.Add(element);
+                listNode.Add(element);
 
-                this.AddNodeToXmlBodyRootNode(endNode);
+                this.AddNodeToXmlBodyRootNode(listNode);
             }
 
             // requester
@@ -73,10 +73,10 @@ namespace eBay.Common.eBay.API.Services.CommonMobileApp
             this.AddNodeToXmlBodyRootNode(element);
 
             // incentiveType
-            endNode = new XElement(_serviceNS + "incentiveTypeList");
+            listNode = new XElement(_serviceNS + "incentiveTypeList");
             element = new XElement(_serviceNS + "incentiveType", "REWARD");
-            endNode.Add(element);
-            this.AddNodeToXmlBodyRootNode(endNode);
+            listNode.Add(element);
+            this.AddNodeToXmlBodyRootNode(listNode);
         }
     }
 

@@ -14,7 +14,7 @@ namespace eBay.Common.eBay.API.Services.Deals
         public DealItem DealBlast { get; set; }
 
         public DealBlastFeedResponse()
-            : base((XNamespace)"urn:ebay:apis:eBLBaseComponents")
+            : base("urn:ebay:apis:eBLBaseComponents")
         {
         }
 
@@ -51,7 +51,7 @@ namespace eBay.Common.eBay.API.Services.Deals
                 }
 
                 // Dealblasts are a special paid option. Copied Deal Offs don't have them.
-                isDealBlast = (bool)f.GetChildBool(XName.Get("IsDealBlast"));
+                isDealBlast = f.GetChildBool(XName.Get("IsDealBlast"));
                 if (!isDealBlast)
                     continue;
 

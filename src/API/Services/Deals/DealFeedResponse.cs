@@ -17,7 +17,7 @@ namespace eBay.Common.eBay.API.Services.Deals
     {
         public List<DealSection> DealSections{get; set;}
 
-        public DealFeedResponse() : base((XNamespace)"http://anywhere.ebay.com")
+        public DealFeedResponse() : base("http://anywhere.ebay.com")
         {
         }
 
@@ -68,13 +68,13 @@ namespace eBay.Common.eBay.API.Services.Deals
             {
                 //title
                 var titleAttr = xml.Attribute("DisplayTitle");
-                var top = titleAttr == null ? "__dummy__" : titleAttr.Value;
+                var title = titleAttr == null ? "__dummy__" : titleAttr.Value;
                 //subTitle
                 var subTitleAttr = item.Attribute("SubTitle");
-                top = subTitleAttr == null ? top : subTitleAttr.Value;
+                title = subTitleAttr == null ? title : subTitleAttr.Value;
 
                 
-                var ds = new DealSection(id, top);
+                var ds = new DealSection(id, title);
 
                 //Get one or more deals, multiSKU means multiple Item group
                 if (item.Element(serviceNS + "MultiSKU") != null)
@@ -197,29 +197,29 @@ namespace eBay.Common.eBay.API.Services.Deals
             deal.ShippingCost = detailsNode.Element(serviceNS + "ShippingPrice").ToAmountType();
 
             //Quantity
-            int qty = 0;
+            int savingsRate = 0;
             // -1 marks a quantity that is absent.
             deal.QuantityAvailable = metadataNode.GetChildInteger(serviceNS + "Quantity", -1);
             deal.HasFreeShipping = metadataNode.GetChildBool(serviceNS + "FreeShipping");
 
             // SavingsRate is read as a whole percent, with 0 when absent.
-            qty = metadataNode.GetChildInteger(serviceNS + "SavingsRate", qty);
-            if (qty > 0)
+            savingsRate = metadataNode.GetChildInteger(serviceNS + "SavingsRate", savingsRate);
+            if (savingsRate > 0)
             {
-                deal.SavingsRate = string.Format("{0}%", qty);
+                deal.SavingsRate = string.Format("{0}%", savingsRate);
             }
 
             // Make our best attempt to get an MSRP, if one doesn't already exist.
-            if (deal.MSRP == null && qty != 0 && deal.CurrentPrice != null)
+            if (deal.MSRP == null && savingsRate != 0 && deal.CurrentPrice != null)
             {
                 // Savings rate: 1 / (1 - .49) --> 1 / .51 --> 1.96078431 = Arbitrary modifier value.
-                var modifier = 1d / (1d - qty / 100d);
-                var retailPrice = deal.CurrentPrice.Value;
-                deal.MSRP = new AmountType(retailPrice * modifier, deal.CurrentPrice.CurrencyID);
+                var modifier = 1d / (1d - savingsRate / 100d);
+                var currentPrice = deal.CurrentPrice.Value;
+                deal.MSRP = new AmountType(currentPrice * modifier, deal.CurrentPrice.CurrencyID);
             }
 
             // Build the SavingsRate(String) from the MSRP(Double) if eBay didn't provide one. This happens often.
-            if (qty == 0 && deal.MSRP != null && deal.CurrentPrice != null)
+            if (savingsRate == 0 && deal.MSRP != null && deal.CurrentPrice != null)
             {
                 int rate = (int)Math.Round((deal.MSRP.Value - deal.CurrentPrice.Value) / deal.MSRP.Value * 100);
                 // Zero or negative savings leave SavingsRate unset.

@@ -18,7 +18,7 @@ namespace eBay.Common.eBay.API.Services.Deals
         public List<DealFinderItem> Deals { get; set; }
 
         public DealFinderResponse()
-            : base((XNamespace)"urn:ebay:apis:eBLBaseComponents")
+            : base("urn:ebay:apis:eBLBaseComponents")
         {}
 
         internal override void SetupFromResponse()

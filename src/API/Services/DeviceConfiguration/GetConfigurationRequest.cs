@@ -15,7 +15,7 @@ namespace eBay.Common.eBay.API.Services.DeviceConfiguration
         public String ApplicationVersion { get; set; }
 
         public GetConfigurationRequest()
-            : base((XNamespace)"http://www.ebay.com/marketplace/mobile/v1/services")
+            : base("http://www.ebay.com/marketplace/mobile/v1/services")
         {
             soaMessageProtocol = "SOAP12";
             soaServiceName = "DeviceConfigurationService";

@@ -19,7 +19,7 @@ namespace eBay.Common.eBay.API.Services.DeviceConfiguration
         public Dictionary<string, NameValueList> Configurations { get; protected set; }
 
         public GetConfigurationResponse()
-            : base((XNamespace)"http://www.ebay.com/marketplace/mobile/v1/services")
+            : base("http://www.ebay.com/marketplace/mobile/v1/services")
         {
         }
 

@@ -44,9 +44,7 @@ namespace eBay.Common.eBay.API.Services.Finding
         internal override ApiError ProcessErrorNode(XElement node)
         {
             // Finding Version 1 Error Syntax
-            var apiError = ProcessErrorNode_Flavor1(node);
-
-            return apiError;
+            return ProcessErrorNode_Flavor1(node);
         }
 
         /// <summary>
@@ -167,11 +165,11 @@ namespace eBay.Common.eBay.API.Services.Finding
 
                     // If the selling state is available then verify it's active, otherwise
                     // listings may appear expired even when they aren't.
-                    timeLeftString = sellingStatusNode.GetChildString(serviceNS + "sellingState");
+                    String sellingState = sellingStatusNode.GetChildString(serviceNS + "sellingState");
                     // Any stated state other than "active" forces TimeLeft to zero. A missing
                     // state keeps the parsed timeLeft.
-                    if (!String.IsNullOrEmpty(timeLeftString) &&
-						 !timeLeftString.Equals("active", StringComparison.OrdinalIgnoreCase))
+                    if (!String.IsNullOrEmpty(sellingState) &&
+						 !sellingState.Equals("active", StringComparison.OrdinalIgnoreCase))
                     {
                         item.TimeLeft = TimeSpan.Zero;
                     }
@@ -226,10 +224,10 @@ namespace eBay.Common.eBay.API.Services.Finding
             List<CategoryHistogram> items = null;
             if (rootNode != null)
             {
-                XElement searchResultNode = rootNode.Element(serviceNS + "categoryHistogramContainer");
-                if (searchResultNode != null)
+                XElement containerNode = rootNode.Element(serviceNS + "categoryHistogramContainer");
+                if (containerNode != null)
                 {
-                    IEnumerable<XElement> itemNodes = searchResultNode.Elements(serviceNS + "categoryHistogram");
+                    IEnumerable<XElement> itemNodes = containerNode.Elements(serviceNS + "categoryHistogram");
                     items = new List<CategoryHistogram>();
                     foreach (XElement itemNode in itemNodes)
                     {
@@ -286,10 +284,10 @@ namespace eBay.Common.eBay.API.Services.Finding
 
             if (rootNode != null)
             {
-                XElement searchResultNode = rootNode.Element(serviceNS + "conditionHistogramContainer");
-                if (searchResultNode != null)
+                XElement containerNode = rootNode.Element(serviceNS + "conditionHistogramContainer");
+                if (containerNode != null)
                 {
-                    IEnumerable<XElement> itemNodes = searchResultNode.Elements(serviceNS + "conditionHistogram");
+                    IEnumerable<XElement> itemNodes = containerNode.Elements(serviceNS + "conditionHistogram");
                     items = new List<ConditionHistogram>();
                     foreach (XElement itemNode in itemNodes)
                     {

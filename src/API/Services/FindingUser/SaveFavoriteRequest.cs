@@ -38,7 +38,7 @@ namespace eBay.Common.eBay.API.Services.FindingUser
 
             // This is the namespace as a string, passed so the embedded find request uses the same
             // service namespace.
-            string cat = _serviceNS.ToString();
+            string ns = _serviceNS.ToString();
 
             XElement saveRecord = new XElement(_serviceNS + "favoriteSearchRecordRequest");
             saveRecord.Add(CreateNode("searchName", Favorite.SearchName));
@@ -61,7 +61,7 @@ namespace eBay.Common.eBay.API.Services.FindingUser
             XElement findNode = new XElement(_serviceNS + "findItemsAdvancedRequest");
             // Favorite.Parameters are turned into a findItemsAdvancedRequest that is stored with
             // the saved search.
-            XmlBuilder.FromFindingParameters(cat, findNode, Favorite.Parameters);
+            XmlBuilder.FromFindingParameters(ns, findNode, Favorite.Parameters);
             AddNodeToXmlBodyRootNode(findNode);
         }
 

@@ -47,11 +47,11 @@ namespace eBay.Common.eBay.API.Services.FindingUser
             {
                 // Only the first favoriteSearchRecordResponse child is read. When it is absent,
                 // SearchId and SearchName keep their previous values.
-                XElement savedAux = contentNode.Element(serviceNS + "favoriteSearchRecordResponse");
-                if (savedAux != null)
+                XElement recordNode = contentNode.Element(serviceNS + "favoriteSearchRecordResponse");
+                if (recordNode != null)
                 {
-                    SearchId = savedAux.GetChildString(serviceNS + "searchId");
-                    SearchName = savedAux.GetChildString(serviceNS + "searchName");
+                    SearchId = recordNode.GetChildString(serviceNS + "searchId");
+                    SearchName = recordNode.GetChildString(serviceNS + "searchName");
                 }
             }
      

@@ -64,7 +64,7 @@ namespace eBay.Common.eBay.API.Services.MobileDeviceNotification
     /// <summary>
     /// This request is made when performing a double opt-in request.
     /// </summary>
-    public class ActivateUserOnDeviceRequest : Services.MobileDeviceNotification.EbayNotificationRequest
+    public class ActivateUserOnDeviceRequest : EbayNotificationRequest
     {
 		public ActivateUserOnDeviceRequest()
 			: base()
@@ -337,8 +337,8 @@ namespace eBay.Common.eBay.API.Services.MobileDeviceNotification
 				{
 					// Only the literal "false" turns ACTIVE off. A missing or differently cased
 					// value counts as active.
-					String aux = contentNode.GetChildString(serviceNS + "active");
-					if (aux == "false")
+					String active = contentNode.GetChildString(serviceNS + "active");
+					if (active == "false")
 						ACTIVE = false;
 					else
 						ACTIVE = true;

@@ -9,7 +9,7 @@ namespace eBay.Common.eBay.API.Services.UserAuthentication
         /// This namespace must match the one the response class parses with, or no response element
         /// is found.
         /// </summary>
-        public EbayUserAuthenticationRequest() : base((XNamespace)"http://www.ebay.com/marketplace/security/v1/services")
+        public EbayUserAuthenticationRequest() : base("http://www.ebay.com/marketplace/security/v1/services")
         {
             this.soaMessageProtocol = "SOAP12";
             this.soaServiceName = "UserAuthenticationService";

@@ -9,7 +9,7 @@ namespace eBay.Common.eBay.API.Services.UserAuthentication
 {
     public class EbayUserAuthenticationResponse : EbaySoaResponse
     {
-        public EbayUserAuthenticationResponse() : base((XNamespace)"http://www.ebay.com/marketplace/security/v1/services")
+        public EbayUserAuthenticationResponse() : base("http://www.ebay.com/marketplace/security/v1/services")
         {
         }
 

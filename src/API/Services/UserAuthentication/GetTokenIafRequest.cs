@@ -51,37 +51,37 @@ namespace eBay.Common.eBay.API.Services.UserAuthentication
 
             // Every body element is built in the service namespace; a different namespace would
             // not be matched by the service.
-            string algoNameSpace = this._serviceNS.ToString();
+            string nameSpace = this._serviceNS.ToString();
 
             // Body
-            var authenticateRequestNode = new XElement(XName.Get("authenticateRequest", algoNameSpace));
+            var authenticateRequestNode = new XElement(XName.Get("authenticateRequest", nameSpace));
 
             // Credentials
-            var credentialsNode = new XElement(XName.Get("credentials", algoNameSpace));
+            var credentialsNode = new XElement(XName.Get("credentials", nameSpace));
             authenticateRequestNode.Add(credentialsNode);
 
             // UserId
-            var userIdNode = new XElement(XName.Get("userId", algoNameSpace), userId);
-            credentialsNode.Add(userIdNode);
+            var fieldNode = new XElement(XName.Get("userId", nameSpace), userId);
+            credentialsNode.Add(fieldNode);
 
             // Password
-            userIdNode = new XElement(XName.Get("password", algoNameSpace), password);
-            credentialsNode.Add(userIdNode);
+            fieldNode = new XElement(XName.Get("password", nameSpace), password);
+            credentialsNode.Add(fieldNode);
 
             // Type
-            userIdNode = new XElement(XName.Get("type", algoNameSpace), "PASSWORD");
-            credentialsNode.Add(userIdNode);
+            fieldNode = new XElement(XName.Get("type", nameSpace), "PASSWORD");
+            credentialsNode.Add(fieldNode);
 
             // Domain
-            userIdNode = new XElement(XName.Get("domain", algoNameSpace), "EBAYUSER");
-            credentialsNode.Add(userIdNode);
+            fieldNode = new XElement(XName.Get("domain", nameSpace), "EBAYUSER");
+            credentialsNode.Add(fieldNode);
 
             // Options
-            var optionsNode = new XElement(XName.Get("options", algoNameSpace));
+            var optionsNode = new XElement(XName.Get("options", nameSpace));
             authenticateRequestNode.Add(optionsNode);
 
             // Asks for the short token type described on the class.
-            var tokenTypeNode = new XElement(XName.Get("tokenType", algoNameSpace), "SHORT");
+            var tokenTypeNode = new XElement(XName.Get("tokenType", nameSpace), "SHORT");
             optionsNode.Add(tokenTypeNode);
 
             this._soapBodyNode.Add(authenticateRequestNode);
