@@ -226,9 +226,8 @@ namespace eBay.Common.eBay.DataManagers
         #endregion
 
         #region Worker
-        private void ExecuteEntriesWorker(object args)
+        private void ExecuteEntriesWorker(List<AlarmManagerEntry> entriesToRun)
         {
-            List<AlarmManagerEntry> entriesToRun = (List<AlarmManagerEntry>)args;
             foreach (AlarmManagerEntry e in entriesToRun)
             {
                 // Callbacks run in list order on one worker. An exception thrown by one callback

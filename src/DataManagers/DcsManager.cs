@@ -162,7 +162,7 @@ namespace eBay.Common.eBay.DataManagers
         {
             get
             {
-                return (_getConfigurationRequest == null) ? false : true;
+                return _getConfigurationRequest != null;
             }
         }
 
@@ -209,7 +209,7 @@ namespace eBay.Common.eBay.DataManagers
 		/// </summary>
 		private bool Clear()
 		{
-			bool returnValue = (_configurations != null) ? true : false;
+			bool returnValue = _configurations != null;
             _currentAutofillVersion = null;
             _configurations = null;
             _lastUpdateTime = null;
@@ -652,12 +652,12 @@ namespace eBay.Common.eBay.DataManagers
                 }
                 _configurations.Clear();
 
-                for (int index1 = 0; index1 < configurationCount; index1++)
+                for (int configIndex = 0; configIndex < configurationCount; configIndex++)
                 {
                     string configName = reader.ReadString();
                     int nameValueCount = reader.ReadInt32();
                     var configuration = new NameValueList();
-                    for (int index2 = 0; index2 < nameValueCount; index2++)
+                    for (int nameValueIndex = 0; nameValueIndex < nameValueCount; nameValueIndex++)
                     {
                         string name = reader.ReadString();
                         string value = reader.ReadString();

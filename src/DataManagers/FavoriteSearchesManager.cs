@@ -72,8 +72,7 @@ namespace eBay.Common.eBay.DataManagers
             get
             {
                 IReadOnlyList<FavoriteSearch> ret = this.GetFavoriteSearches();
-                Boolean retval = (ret != null && ret.Count > 0);
-                return retval;
+                return ret != null && ret.Count > 0;
             }
         }
         
@@ -368,7 +367,6 @@ namespace eBay.Common.eBay.DataManagers
 				if(response.Success())
 				{
 					RetrieveFavoritesWithAttributesResponse favoritesResponse = response as RetrieveFavoritesWithAttributesResponse;
-					GetMyEbayBuyingResponse getMyEbayBuyingResponse = (GetMyEbayBuyingResponse)favoritesResponse.Request.SenderObject;
 					
 					// Blend another response into the first
 					if(favoritesResponse.FavoriteList != null)

@@ -207,18 +207,18 @@ namespace eBay.Common.eBay.DataManagers
             // The item is dropped locally before the server call; a failed response triggers a
             // full reload to restore it.
             RemoveFromList(items);
-            var removeFromWatchListRequest = new RemoveFromDidntWinListRequest();
+            var removeFromDidntWinListRequest = new RemoveFromDidntWinListRequest();
             var itemListToRemove = new List<string>();
             foreach (var item in items)
             {
                 itemListToRemove.Add(item.Id);
             }
-            removeFromWatchListRequest.IdsToRemoveList = itemListToRemove;
+            removeFromDidntWinListRequest.IdsToRemoveList = itemListToRemove;
             // The callback rides on the request so the completion handler can find it from
             // response.Request.
-            removeFromWatchListRequest.SenderObject = removeDelegate;
+            removeFromDidntWinListRequest.SenderObject = removeDelegate;
 
-            EbayConnector.SendRequestOnThread(removeFromWatchListRequest, EbayConnector_RemoveFromBuyLostListRequest_Completed, this);
+            EbayConnector.SendRequestOnThread(removeFromDidntWinListRequest, EbayConnector_RemoveFromBuyLostListRequest_Completed, this);
         }
 
         protected void EbayConnector_RemoveFromBuyLostListRequest_Completed(ApiResponse response)
@@ -227,12 +227,12 @@ namespace eBay.Common.eBay.DataManagers
             {
                 return;
             }
-            var removeFromWatchListRequest = response.Request as RemoveFromDidntWinListRequest;
-            if (removeFromWatchListRequest != null)
+            var removeFromDidntWinListRequest = response.Request as RemoveFromDidntWinListRequest;
+            if (removeFromDidntWinListRequest != null)
             {
-                if (removeFromWatchListRequest.SenderObject != null)
+                if (removeFromDidntWinListRequest.SenderObject != null)
                 {
-                    var myEbayActionCallback = removeFromWatchListRequest.SenderObject as MyEbayActionCallback;
+                    var myEbayActionCallback = removeFromDidntWinListRequest.SenderObject as MyEbayActionCallback;
                     if (myEbayActionCallback != null)
                     {
                         myEbayActionCallback(response);

@@ -202,16 +202,16 @@ namespace eBay.Common.eBay.DataManagers
             // The items leave the local list before the server replies; a failure reloads the
             // whole list.
             RemoveFromList(items);
-            var removeFromWatchListRequest = new RemoveFromWonListRequest();
+            var removeFromWonListRequest = new RemoveFromWonListRequest();
             var itemListToRemove = new List<string>();
             foreach (var item in items)
             {
                 itemListToRemove.Add(item.Id);
             }
-            removeFromWatchListRequest.IdsToRemoveList = itemListToRemove;
-            removeFromWatchListRequest.SenderObject = removeDelegate;
+            removeFromWonListRequest.IdsToRemoveList = itemListToRemove;
+            removeFromWonListRequest.SenderObject = removeDelegate;
 
-            EbayConnector.SendRequestOnThread(removeFromWatchListRequest, EbayConnector_RemoveFromBuyWonListRequest_Completed, this);
+            EbayConnector.SendRequestOnThread(removeFromWonListRequest, EbayConnector_RemoveFromBuyWonListRequest_Completed, this);
         }
 
         protected void EbayConnector_RemoveFromBuyWonListRequest_Completed(ApiResponse response)
@@ -220,12 +220,12 @@ namespace eBay.Common.eBay.DataManagers
             {
                 return;
             }
-            var removeFromWatchListRequest = response.Request as RemoveFromWonListRequest;
-            if (removeFromWatchListRequest != null)
+            var removeFromWonListRequest = response.Request as RemoveFromWonListRequest;
+            if (removeFromWonListRequest != null)
             {
-                if (removeFromWatchListRequest.SenderObject != null)
+                if (removeFromWonListRequest.SenderObject != null)
                 {
-                    var myEbayActionCallback = removeFromWatchListRequest.SenderObject as MyEbayActionCallback;
+                    var myEbayActionCallback = removeFromWonListRequest.SenderObject as MyEbayActionCallback;
                     if (myEbayActionCallback != null)
                     {
                         myEbayActionCallback(response);

@@ -123,21 +123,19 @@ namespace eBay.Common.eBay.DataManagers
             {
                 if (response.Success())
                 {
-                    var sellActiveResponse = (GetMyEbaySellingResponse)response;
-                    // Reads the scheduled collection from the selling response; the variable name
-                    // comes from the active manager.
-                    PagedCollection<MyEbayItem> activeCollection = sellActiveResponse.ScheduledPagedCollection;
+                    var sellScheduledResponse = (GetMyEbaySellingResponse)response;
+                    PagedCollection<MyEbayItem> scheduledCollection = sellScheduledResponse.ScheduledPagedCollection;
 
                     // Requests the next page and returns early, so Finished fires only once per
                     // load.
-                    if (activeCollection != null && activeCollection.HasMoreItems && activeCollection.NextPageNumber <= kMaxPages)
+                    if (scheduledCollection != null && scheduledCollection.HasMoreItems && scheduledCollection.NextPageNumber <= kMaxPages)
                     {
-                        _pendingCollection = activeCollection.Items;
-                        FetchSellScheduledList(activeCollection.NextPageNumber);
+                        _pendingCollection = scheduledCollection.Items;
+                        FetchSellScheduledList(scheduledCollection.NextPageNumber);
                         return;
                     }
 
-                    List<MyEbayItem> newList = MergeLists(activeCollection != null ? activeCollection.Items : null, _pendingCollection);
+                    List<MyEbayItem> newList = MergeLists(scheduledCollection != null ? scheduledCollection.Items : null, _pendingCollection);
                     UpdateLists(newList);
                     if (PictureUrlManager.Instance != null)
                     {

@@ -105,15 +105,15 @@ namespace eBay.Common.eBay.DataManagers
                 if (response.Success())
                 {
                     GetMyEbaySellingResponse internalResponse = response as GetMyEbaySellingResponse;
-                    PagedCollection<MyEbayItem> pagedCollectionUnsold = internalResponse.SoldPagedCollection;
+                    PagedCollection<MyEbayItem> pagedCollectionSold = internalResponse.SoldPagedCollection;
                     
                     // Ends the load when the server has no more items or page kMaxPages has been
                     // reached; for example, a NextPageNumber of 3 stops after page 2.
-                    if (pagedCollectionUnsold == null || !pagedCollectionUnsold.HasMoreItems || pagedCollectionUnsold.NextPageNumber > kMaxPages)
+                    if (pagedCollectionSold == null || !pagedCollectionSold.HasMoreItems || pagedCollectionSold.NextPageNumber > kMaxPages)
                     {
                         // The current page's items are combined with those from earlier pages held
                         // in _pendingCollection.
-                        List<MyEbayItem> newList = MergeLists(pagedCollectionUnsold != null ? pagedCollectionUnsold.Items : null, _pendingCollection);
+                        List<MyEbayItem> newList = MergeLists(pagedCollectionSold != null ? pagedCollectionSold.Items : null, _pendingCollection);
 
                         UpdateLists(newList);
                         success = true;
@@ -121,10 +121,10 @@ namespace eBay.Common.eBay.DataManagers
                     else 
                     {
                         //record the items retrieved so far and load the next page
-                        _pendingCollection = pagedCollectionUnsold.Items;
+                        _pendingCollection = pagedCollectionSold.Items;
                         // Returning here skips the alarm and the Finished event, so they fire only
                         // once, after the last page.
-                        FetchSellSoldList(pagedCollectionUnsold.NextPageNumber);
+                        FetchSellSoldList(pagedCollectionSold.NextPageNumber);
                         return;
                     }
                 }

@@ -256,13 +256,13 @@ namespace eBay.Common.eBay.DataManagers
                 if (response.Success())
                 {
                     GetMyEbayBuyingResponse internalResponse = response as GetMyEbayBuyingResponse;
-                    PagedCollection<MyEbayItem> pagedCollectionwatch = internalResponse.WatchPagedCollection;
+                    PagedCollection<MyEbayItem> pagedCollectionWatch = internalResponse.WatchPagedCollection;
 
                     // Stops paging when nothing more remains or the next page number would pass
                     // kMaxPages (2).
-                    if (pagedCollectionwatch == null || !pagedCollectionwatch.HasMoreItems || pagedCollectionwatch.NextPageNumber > kMaxPages)
+                    if (pagedCollectionWatch == null || !pagedCollectionWatch.HasMoreItems || pagedCollectionWatch.NextPageNumber > kMaxPages)
                     {
-                        List<MyEbayItem> newList = MergeLists(pagedCollectionwatch != null ? pagedCollectionwatch.Items : null, _pendingCollection);
+                        List<MyEbayItem> newList = MergeLists(pagedCollectionWatch != null ? pagedCollectionWatch.Items : null, _pendingCollection);
 
                         UpdateLists(newList);
                         success = true;
@@ -270,10 +270,10 @@ namespace eBay.Common.eBay.DataManagers
                     else
                     {    
                         //record the items retrieved so far and load the next page
-                        _pendingCollection = pagedCollectionwatch.Items;
+                        _pendingCollection = pagedCollectionWatch.Items;
                         // Returning early leaves the alarm and the Finished event for the last
                         // page.
-                        FetchWatchList(pagedCollectionwatch.NextPageNumber);
+                        FetchWatchList(pagedCollectionWatch.NextPageNumber);
                         return;
                     }
                 }

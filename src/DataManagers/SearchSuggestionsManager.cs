@@ -73,22 +73,22 @@ namespace eBay.Common.eBay.DataManagers
 
         protected void EbayConnector_GetAutoCompleteSuggestionsRequest_Completed(ApiResponse response)
         {
-            GetAutoCompleteSuggestionsResponse dcsResponseTemp = response as GetAutoCompleteSuggestionsResponse;
+            GetAutoCompleteSuggestionsResponse suggestionsResponse = response as GetAutoCompleteSuggestionsResponse;
             GetAutoCompleteSuggestionsRequest requestTemp = response.Request as GetAutoCompleteSuggestionsRequest;
-            if (dcsResponseTemp != null)
+            if (suggestionsResponse != null)
             {
-                AutoCompleteSet dcsResponse = dcsResponseTemp.Suggestions;
+                AutoCompleteSet suggestionSet = suggestionsResponse.Suggestions;
 
-                if (dcsResponse != null && dcsResponse.Key != null && dcsResponse.Key.Length > 0)
+                if (suggestionSet != null && suggestionSet.Key != null && suggestionSet.Key.Length > 0)
                 {
                     // The cache is keyed by the lowercased Key from the response, not by the typed
                     // keyword. A cache hit therefore depends on that key matching the
                     // four-character prefix used for lookup.
                     lock (SuggestionsDictionary)
                     {
-                        ProcessSuggestions(dcsResponse.Key.ToLower(), dcsResponse.WordSuggestions);
+                        ProcessSuggestions(suggestionSet.Key.ToLower(), suggestionSet.WordSuggestions);
                     }
-                    FireSearchSuggestionsReady(requestTemp.SenderObject, requestTemp.Keyword, dcsResponse.WordSuggestions);
+                    FireSearchSuggestionsReady(requestTemp.SenderObject, requestTemp.Keyword, suggestionSet.WordSuggestions);
                 }
             }
             else
@@ -163,17 +163,17 @@ namespace eBay.Common.eBay.DataManagers
             //make sure the keyword lookup string is only 4 charaters long
             int endIndex = keywords.Length;
             if (endIndex >= 4) endIndex = 4;
-            string keywordPartteTemp = keywords.Substring(0, endIndex);
+            string keywordPart = keywords.Substring(0, endIndex);
 
             //see if a list is immediately available and, if so, return it
             string[] suggestionsTemp;
             lock (SuggestionsDictionary)
             {
-                if (SuggestionsDictionary.TryGetValue(keywordPartteTemp.ToLower(), out suggestionsTemp))
+                if (SuggestionsDictionary.TryGetValue(keywordPart.ToLower(), out suggestionsTemp))
                 {
                     // A cache hit also counts as a use, so it moves the key to the front and
                     // protects it from eviction.
-                    UpdateListOrder(keywordPartteTemp.ToLower());
+                    UpdateListOrder(keywordPart.ToLower());
                     LoggingManager.Instance.LogGeneric(LoggingLevel.Debug, this, "GetImmediateSuggestions: immediate results");
                     return suggestionsTemp;
                 }
