@@ -106,14 +106,14 @@ namespace eBay.Common.eBay.DataManagers
             // write URLs back onto those same objects.
             request.SenderObject = inList;
 
-            EbayConnector.SendRequestOnThread(request, new EbayConnector.RequestCompleted(EbayConnector_GetMulitpleItemsRequest_Completed), this);
+            EbayConnector.SendRequestOnThread(request, new EbayConnector.RequestCompleted(EbayConnector_GetMultipleItemsRequest_Completed), this);
         }
 
         /// <summary>
         /// Runs on the request thread. Any exception is swallowed, so a malformed response just
         /// leaves items without a high-res URL and fires no event.
         /// </summary>
-        protected void EbayConnector_GetMulitpleItemsRequest_Completed(ApiResponse response)
+        protected void EbayConnector_GetMultipleItemsRequest_Completed(ApiResponse response)
         {
             if ((response == null))
             {
@@ -124,11 +124,11 @@ namespace eBay.Common.eBay.DataManagers
             {
                 if (response.Success())
                 {
-                    GetMultipleItemsResponse commentResponse = response as GetMultipleItemsResponse;
+                    GetMultipleItemsResponse multipleItemsResponse = response as GetMultipleItemsResponse;
 
-                    List<MyEbayItem> inItemList = commentResponse.Request.SenderObject as List<MyEbayItem>;
+                    List<MyEbayItem> inItemList = multipleItemsResponse.Request.SenderObject as List<MyEbayItem>;
 
-                    foreach (var inTuple in commentResponse.ListOfPictureUrls)
+                    foreach (var inTuple in multipleItemsResponse.ListOfPictureUrls)
                     {
                         // Every returned pair goes into the cache, even one that matches none of
                         // the requested items.
@@ -144,7 +144,7 @@ namespace eBay.Common.eBay.DataManagers
                         }
                     }
 
-                    FireHighResUrlAvailable(commentResponse.ListOfPictureUrls);
+                    FireHighResUrlAvailable(multipleItemsResponse.ListOfPictureUrls);
                 }
             }
             catch { }

@@ -81,15 +81,15 @@ namespace eBay.Common.eBay.DataManagers
         /// </summary>
         protected void EbayConnector_GetUserProfileRequestCompleted(ApiResponse response)
         {
-            GetUserProfileResponse commentResponse = response as GetUserProfileResponse;
+            GetUserProfileResponse userProfileResponse = response as GetUserProfileResponse;
 
-            Tuple<EbayUser, UserProfileReady> inTuple = commentResponse.Request.SenderObject as Tuple<EbayUser, UserProfileReady>;
+            Tuple<EbayUser, UserProfileReady> inTuple = userProfileResponse.Request.SenderObject as Tuple<EbayUser, UserProfileReady>;
 
             EbayUser inUser = inTuple.Item1;
 
             if (ApiResponse.IsResponseSuccess(response))
             {
-                commentResponse.UpdateEbayUser(inUser);
+                userProfileResponse.UpdateEbayUser(inUser);
                 AddToRecentUserList(inUser);
 
                 if (inTuple.Item2 != null)

@@ -119,10 +119,10 @@ namespace eBay.Common.eBay.DataManagers
 
             // The same fallback runs in reverse: any site whose name matches exactly returns its
             // code. The result is null, not the input, when nothing matches.
-            var widgetKeys = _shippingServiceNameDict.Keys;
-            foreach(var widgetKey in widgetKeys)
+            var siteKeys = _shippingServiceNameDict.Keys;
+            foreach(var siteKey in siteKeys)
             {
-                var shippingNameDict = _shippingServiceNameDict[widgetKey];
+                var shippingNameDict = _shippingServiceNameDict[siteKey];
                 var shippingKeys = shippingNameDict.Keys;
                 foreach(var key in shippingKeys)
                 {

@@ -215,8 +215,8 @@ namespace eBay.Common.eBay.DataManagers
                     // check for a match from AddressBook
                     if( CheckSiteMatch_AddressBook() )
                     {
-                        var ab = EbaySettings.Instance.UserLocation.LocationFromAddressBook;
-                        CheckPostalCode_AddressBook( ab.PostalCode );
+                        var addressBook = EbaySettings.Instance.UserLocation.LocationFromAddressBook;
+                        CheckPostalCode_AddressBook( addressBook.PostalCode );
                     }
                 }
         }
@@ -229,7 +229,7 @@ namespace eBay.Common.eBay.DataManagers
 
         protected void EbayConnector_GetTokenIafRequestCompleted(ApiResponse response)
         {
-            var successfulResponse = (GetTokenIafResponse)response;
+            var tokenResponse = (GetTokenIafResponse)response;
             bool invokeSignInErrorOccurredHandler = false;
 
             lock (_pendingObject)
@@ -251,9 +251,9 @@ namespace eBay.Common.eBay.DataManagers
 
                 // A success status without a TokenRef is still treated as a failure. Storing an
                 // empty token would make IsSignedIn false anyway.
-                if (ApiResponse.IsResponseSuccess(successfulResponse) == false || string.IsNullOrEmpty(successfulResponse.TokenRef))
+                if (ApiResponse.IsResponseSuccess(tokenResponse) == false || string.IsNullOrEmpty(tokenResponse.TokenRef))
                 {
-                    SignInErrorResponse = successfulResponse;
+                    SignInErrorResponse = tokenResponse;
                     invokeSignInErrorOccurredHandler = true;
 
                     ResetState();
@@ -270,7 +270,7 @@ namespace eBay.Common.eBay.DataManagers
 
             // The user id is lowercased so the stored name and tracking use one spelling whatever
             // case was typed.
-            var username = ((GetTokenIafRequest)successfulResponse.Request).UserId.ToLower();
+            var username = ((GetTokenIafRequest)tokenResponse.Request).UserId.ToLower();
 
             // this might be the deferred sign in from appstart
             if(EbaySettings.Instance.HasAUserSignedIn == false)
@@ -279,7 +279,7 @@ namespace eBay.Common.eBay.DataManagers
                 }
 
             EbaySettings.Instance.UpdateEbayUserPreferences(username,
-                                                            successfulResponse.TokenRef,
+                                                            tokenResponse.TokenRef,
                                                             false);
 
             // ResetState clears _requestInProgress before FinishSignedIn. Otherwise IsSigningIn
@@ -382,15 +382,15 @@ namespace eBay.Common.eBay.DataManagers
             if (ApiResponse.IsResponseCurrent(response, _pendingGetAddressesRequest) == false)
                 return;
 
-            var ge_response = response as GetAddressesResponse;
+            var addressesResponse = response as GetAddressesResponse;
             // Warnings are accepted here, unlike GetUser. An empty postal code leaves the stored
             // AddressBook location untouched.
             if ( response.IsSuccessOrWarning( ) )
                 {
-                    var postalCode = ge_response.PostalCode;
+                    var postalCode = addressesResponse.PostalCode;
                     if( string.IsNullOrEmpty( postalCode ) == false )
                         {
-                            EbaySettings.Instance.UserLocation.UpdateLocationFromAddressBook( ge_response.Country, postalCode, true );
+                            EbaySettings.Instance.UserLocation.UpdateLocationFromAddressBook( addressesResponse.Country, postalCode, true );
 
                             // check the postal code
                             if( CheckSiteMatch_AddressBook( ) )
@@ -552,16 +552,16 @@ namespace eBay.Common.eBay.DataManagers
             EbayEvents.PublishSignedIn(this);
 
             // check user location from Trading
-            var et = EbaySettings.Instance.UserLocation.LocationFromTrading;
-            if (et == null || et.HasLocation(false) == false)
+            var location = EbaySettings.Instance.UserLocation.LocationFromTrading;
+            if (location == null || location.HasLocation(false) == false)
             {
                 _pendingGetUserRequest = new GetUserRequest(null);
                 EbayConnector.SendRequestOnThread(_pendingGetUserRequest, EbayConnector_GetUserCompleted, this);
             }
 
             // check user location from AddressBook
-            et = EbaySettings.Instance.UserLocation.LocationFromAddressBook;
-            if (et == null || et.HasLocation(false) == false)
+            location = EbaySettings.Instance.UserLocation.LocationFromAddressBook;
+            if (location == null || location.HasLocation(false) == false)
             {
                 _pendingGetAddressesRequest = new GetAddressesRequest();
                 EbayConnector.SendRequestOnThread(_pendingGetAddressesRequest, EbayConnector_GetAddressesCompleted, this);

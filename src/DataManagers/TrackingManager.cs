@@ -167,9 +167,8 @@ namespace eBay.Common.eBay.DataManagers
 			        }
 		        }
 	        }
-	        catch (Exception e)
+	        catch (Exception)
 	        {
-		        var test = e.Message;
 	        }
 	        return null;                                    // check for null;
 		}
@@ -290,11 +289,9 @@ namespace eBay.Common.eBay.DataManagers
 		{
 			// DCS found out about us again!!!
 
-			const int kCloseCurrentSessionAndOpenANew = 0;
-
-			// Reason 0 means a reload: the level goes back to Unspecified, so nothing is sent
+			// A Clear reason means a reload: the level goes back to Unspecified, so nothing is sent
 			// until the next level update, and events keep being collected without filtering.
-			if ((int)(e.Reason) == kCloseCurrentSessionAndOpenANew)			// Reload event!
+			if (e.Reason == DataChangedEventArgs.ReasonType.Clear)			// Reload event!
 			{
 
 				// if we had a event pending, chuck it because there was no way it reached us 
@@ -657,11 +654,11 @@ namespace eBay.Common.eBay.DataManagers
 			}
 			// Process response
 
-			MtsTrackEventResponse timedResponse = response as MtsTrackEventResponse;
+			MtsTrackEventResponse trackResponse = response as MtsTrackEventResponse;
 			// Assumes every response passed here is an MtsTrackEventResponse whose Request is the
 			// MtsTrackEventRequest built in SendTrackingSessionPackage; any other type makes these
 			// casts yield null.
-			MtsTrackEventRequest timedRequest = timedResponse.Request as MtsTrackEventRequest;
+			MtsTrackEventRequest trackRequest = trackResponse.Request as MtsTrackEventRequest;
 
 			if (response.Success()) 
 			{
@@ -671,9 +668,9 @@ namespace eBay.Common.eBay.DataManagers
 
 				// Store MediaPlex ID received
 				if (string.IsNullOrEmpty(EbaySettings.Instance.MediaPlexId) &&
-					!string.IsNullOrEmpty(timedResponse.MediaPlexId))
+					!string.IsNullOrEmpty(trackResponse.MediaPlexId))
 				{
-					EbaySettings.Instance.UpdateEbayUserPreferences(timedResponse.MediaPlexId);
+					EbaySettings.Instance.UpdateEbayUserPreferences(trackResponse.MediaPlexId);
 				}
 
                 if (NetworkMonitor.Instance.SquanderOnDataXfer)
@@ -687,7 +684,7 @@ namespace eBay.Common.eBay.DataManagers
 				// On failure the package is appended to the end of the queue, so the retry comes
 				// after packages queued in the meantime. Nothing sends it again until the next
 				// upload trigger.
-				AddPackageToListOfUnsentTrackingSessions(timedRequest.SessionPackage);
+				AddPackageToListOfUnsentTrackingSessions(trackRequest.SessionPackage);
 			}
 
 			return;
@@ -724,19 +721,19 @@ namespace eBay.Common.eBay.DataManagers
 		//--------------
 		public void Read(BinaryReader reader)
 		{
-			int tmpReadSize;
+			int marker;
 			// Get the marker - single int tells us if we're a valid serialized file by marker
-			tmpReadSize = reader.ReadInt32();
+			marker = reader.ReadInt32();
 
 			// if we don't have a valid marker, return
-			if (tmpReadSize != 1)
+			if (marker != 1)
 			{
 				return;
 			}
 
 			// Read all the packages
-			int tmpReadPackets = reader.ReadInt32();
-			for (int tmpCount = 0; tmpCount < tmpReadPackets; tmpCount++)
+			int packageCount = reader.ReadInt32();
+			for (int packageIndex = 0; packageIndex < packageCount; packageIndex++)
 			{
 				// Read a packet
 				TrackingSessionPackage aPackage = new TrackingSessionPackage();
@@ -761,7 +758,7 @@ namespace eBay.Common.eBay.DataManagers
 			// Write out session queue to the file
 			if (ListOfUnsentTrackingSessions.Count > 0)
 			{
-				var tmpResult = await FileUtility.WriteToLocalFolderAsync(this, TrackingManager.kTrackingDataFile);
+				await FileUtility.WriteToLocalFolderAsync(this, TrackingManager.kTrackingDataFile);
 			}
 
 			return;
@@ -922,17 +919,17 @@ namespace eBay.Common.eBay.DataManagers
 			}
 
 			// NB: tracklevel optional
-			var event1 = new TrackingEvent("SessionStartTime", kLevelOptional);
+			var trackingEvent = new TrackingEvent("SessionStartTime", kLevelOptional);
 
 			// The literal Z is added to a local time with no UTC conversion. The end event below
 			// uses the same pattern without the Z.
-			event1.AddTagValue("tsl", SessionStartTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));				// nbnote: For some reason the TimeStampLocalUnTyped takes a local time and changes it to UTC!?!? 
+			trackingEvent.AddTagValue("tsl", SessionStartTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));				// nbnote: For some reason the TimeStampLocalUnTyped takes a local time and changes it to UTC!?!? 
 
 			// "fg" is the inverse of inFromLaunch: it is "true" when the session did not start
 			// from a launch.
-			event1.AddTagValue("fg", inFromLaunch ? "false" : "true");
+			trackingEvent.AddTagValue("fg", inFromLaunch ? "false" : "true");
 
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -945,10 +942,10 @@ namespace eBay.Common.eBay.DataManagers
 			// Tracklevel functionality
 			if (!Enabled(kLevelOptional)) return;
 
-			var event2 = new TrackingEvent("SessionEndTime", kLevelOptional);
-			event2.AddTagValue("tsl", inSessionEndTime.ToString("yyyy-MM-ddTHH:mm:ss.fff"));
+			var trackingEvent = new TrackingEvent("SessionEndTime", kLevelOptional);
+			trackingEvent.AddTagValue("tsl", inSessionEndTime.ToString("yyyy-MM-ddTHH:mm:ss.fff"));
 
-			AddEventToSession(event2);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -960,18 +957,18 @@ namespace eBay.Common.eBay.DataManagers
 
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("PageLoad", kLevelOptional);
-			event1.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
+			var trackingEvent = new TrackingEvent("PageLoad", kLevelOptional);
+			trackingEvent.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
 
 			switch (inState)
 			{
-				case ApplicationViewState.FullScreenLandscape: event1.AddTagValue("pgorient", "FullScreenLandscape"); break;
-				case ApplicationViewState.Filled: event1.AddTagValue("pgorient", "Filled"); break;
-				case ApplicationViewState.Snapped: event1.AddTagValue("pgorient", "Snapped"); break;
-				case ApplicationViewState.FullScreenPortrait: event1.AddTagValue("pgorient", "FullScreenPortrait"); break;
+				case ApplicationViewState.FullScreenLandscape: trackingEvent.AddTagValue("pgorient", "FullScreenLandscape"); break;
+				case ApplicationViewState.Filled: trackingEvent.AddTagValue("pgorient", "Filled"); break;
+				case ApplicationViewState.Snapped: trackingEvent.AddTagValue("pgorient", "Snapped"); break;
+				case ApplicationViewState.FullScreenPortrait: trackingEvent.AddTagValue("pgorient", "FullScreenPortrait"); break;
 			}
 
-			AddEventToSession(event1);            
+			AddEventToSession(trackingEvent);            
             
 			return;
 		}
@@ -982,10 +979,10 @@ namespace eBay.Common.eBay.DataManagers
 			// Tag the event with the page tag
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("PageUnload", kLevelOptional);
-			event1.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
+			var trackingEvent = new TrackingEvent("PageUnload", kLevelOptional);
+			trackingEvent.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
 
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -996,18 +993,18 @@ namespace eBay.Common.eBay.DataManagers
 			// Tag the event with the page tag
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("PageSizeChange", kLevelOptional);
-			event1.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
+			var trackingEvent = new TrackingEvent("PageSizeChange", kLevelOptional);
+			trackingEvent.AddTagValue("pcls", ToolboxUtility.StripNamespaceFromClassName(inPageName));
 
 			switch (inState)
 			{
-				case ApplicationViewState.FullScreenLandscape: event1.AddTagValue("pgorient", "FullScreenLandscape"); break;
-				case ApplicationViewState.Filled: event1.AddTagValue("pgorient", "Filled"); break;
-				case ApplicationViewState.Snapped: event1.AddTagValue("pgorient", "Snapped"); break;
-				case ApplicationViewState.FullScreenPortrait: event1.AddTagValue("pgorient", "FullScreenPortrait"); break;
+				case ApplicationViewState.FullScreenLandscape: trackingEvent.AddTagValue("pgorient", "FullScreenLandscape"); break;
+				case ApplicationViewState.Filled: trackingEvent.AddTagValue("pgorient", "Filled"); break;
+				case ApplicationViewState.Snapped: trackingEvent.AddTagValue("pgorient", "Snapped"); break;
+				case ApplicationViewState.FullScreenPortrait: trackingEvent.AddTagValue("pgorient", "FullScreenPortrait"); break;
 			}
 
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1025,13 +1022,13 @@ namespace eBay.Common.eBay.DataManagers
 
             if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("UserSignIn", kLevelOptional);
+			var trackingEvent = new TrackingEvent("UserSignIn", kLevelOptional);
 
-			event1.AddTagValue("user_name", inUserName);
-			event1.AddTagValue("autosi", inAutoSignIn ? "true" : "false");
-			event1.AddTagValue("uft", inFirstTimeEver ? "true" : "false");
+			trackingEvent.AddTagValue("user_name", inUserName);
+			trackingEvent.AddTagValue("autosi", inAutoSignIn ? "true" : "false");
+			trackingEvent.AddTagValue("uft", inFirstTimeEver ? "true" : "false");
 
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1043,9 +1040,9 @@ namespace eBay.Common.eBay.DataManagers
 
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("UserSignOut", kLevelOptional);
-			event1.AddTagValue("user_name", inUserName);
-			AddEventToSession(event1);
+			var trackingEvent = new TrackingEvent("UserSignOut", kLevelOptional);
+			trackingEvent.AddTagValue("user_name", inUserName);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1055,8 +1052,8 @@ namespace eBay.Common.eBay.DataManagers
 		{
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("Launch", kLevelOptional);
-			event1.AddTagValue("aft", inFirstLaunch ? "true" : "false");
+			var trackingEvent = new TrackingEvent("Launch", kLevelOptional);
+			trackingEvent.AddTagValue("aft", inFirstLaunch ? "true" : "false");
 
 			switch (inLaunchType)
 			{
@@ -1064,39 +1061,39 @@ namespace eBay.Common.eBay.DataManagers
 				case TrackingLaunchType.eNormal:
 				default:
 					{
-						event1.AddTagValue("altype", "Normal");
+						trackingEvent.AddTagValue("altype", "Normal");
 						break;
 					}
 
 				case TrackingLaunchType.eSearch:
 					{
-						event1.AddTagValue("altype", "Search");
+						trackingEvent.AddTagValue("altype", "Search");
 						break;
 					}
 
 				case TrackingLaunchType.eResume:
 					{
-						event1.AddTagValue("altype", "Resume");
+						trackingEvent.AddTagValue("altype", "Resume");
 						break;
 					}
 
 				case TrackingLaunchType.eNotification:
 					{
-						event1.AddTagValue("altype", "Notification");
+						trackingEvent.AddTagValue("altype", "Notification");
 						break;
 					}
 			}
 
 			if (inReferrerURL != null)
 			{
-				event1.AddTagValue("arefurl", inReferrerURL);
+				trackingEvent.AddTagValue("arefurl", inReferrerURL);
 			}
 
 			if (inPreviousVersion != null)
 			{
-				event1.AddTagValue("apver", inPreviousVersion);
+				trackingEvent.AddTagValue("apver", inPreviousVersion);
 			}
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1108,16 +1105,16 @@ namespace eBay.Common.eBay.DataManagers
 			{			
 				return;
 			}
-			var event1 = new TrackingEvent("NotificationStateChange", kLevelOptional);
-			event1.AddTagValue("nname", inNotificationName);
-			event1.AddTagValue("nstate", inNotificationState ? "on" : "off");
+			var trackingEvent = new TrackingEvent("NotificationStateChange", kLevelOptional);
+			trackingEvent.AddTagValue("nname", inNotificationName);
+			trackingEvent.AddTagValue("nstate", inNotificationState ? "on" : "off");
 
 			// The default of -1, and any value of zero or below, leaves out the "ntlimit" tag.
 			if (inNotificationLimit > 0)
 			{
-				event1.AddTagValue("ntlimit", String.Format("{0}",inNotificationLimit));
+				trackingEvent.AddTagValue("ntlimit", String.Format("{0}",inNotificationLimit));
 			}
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 
@@ -1130,16 +1127,16 @@ namespace eBay.Common.eBay.DataManagers
 			// See also categories
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("ViewItem", kLevelOptional);
+			var trackingEvent = new TrackingEvent("ViewItem", kLevelOptional);
 
-			event1.AddTagValue("itm", inItem.Id);
-			event1.AddTagValue("leaf", inItem.CategoryId);
-			event1.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
-			event1.AddTagValue("shipsiteid", inItem.SiteId.ToString());
+			trackingEvent.AddTagValue("itm", inItem.Id);
+			trackingEvent.AddTagValue("leaf", inItem.CategoryId);
+			trackingEvent.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
+			trackingEvent.AddTagValue("shipsiteid", inItem.SiteId.ToString());
 			// inItem.IsActive is written as "AAAB" when true and "AAAA" when false.
-			event1.AddTagValue("flag23", inItem.IsActive? "AAAB" : "AAAA");				// Checkout supported - boolean string "AAAB" : "AAAA"
-			AddRoverTags(event1, "roverimp");
-			AddEventToSession(event1);
+			trackingEvent.AddTagValue("flag23", inItem.IsActive? "AAAB" : "AAAA");				// Checkout supported - boolean string "AAAB" : "AAAA"
+			AddRoverTags(trackingEvent, "roverimp");
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1149,14 +1146,14 @@ namespace eBay.Common.eBay.DataManagers
 		{
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("WatchItem", kLevelOptional);
+			var trackingEvent = new TrackingEvent("WatchItem", kLevelOptional);
 
-			event1.AddTagValue("itm", inItem.Id);
-			event1.AddTagValue("leaf", inItem.CategoryId);
-			event1.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
-			event1.AddTagValue("shipsiteid", inItem.SiteId.ToString());
-			AddRoverTags(event1, "roverimp");
-			AddEventToSession(event1);
+			trackingEvent.AddTagValue("itm", inItem.Id);
+			trackingEvent.AddTagValue("leaf", inItem.CategoryId);
+			trackingEvent.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
+			trackingEvent.AddTagValue("shipsiteid", inItem.SiteId.ToString());
+			AddRoverTags(trackingEvent, "roverimp");
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1166,10 +1163,10 @@ namespace eBay.Common.eBay.DataManagers
 		{
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("UnwatchItem", kLevelOptional);
+			var trackingEvent = new TrackingEvent("UnwatchItem", kLevelOptional);
 
-			event1.AddTagValue("itm", inItem.Id);
-			AddEventToSession(event1);
+			trackingEvent.AddTagValue("itm", inItem.Id);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1179,18 +1176,18 @@ namespace eBay.Common.eBay.DataManagers
 		{
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("SearchResults", kLevelOptional);
-			event1.AddTagValue("itm", inItm);
-			event1.AddTagValue("sQr", inSqr);
-			event1.AddTagValue("sHit", inShit.ToString());
-			event1.AddTagValue("nai", inNai.ToString());
-			event1.AddTagValue("nbi", inNbi.ToString());
+			var trackingEvent = new TrackingEvent("SearchResults", kLevelOptional);
+			trackingEvent.AddTagValue("itm", inItm);
+			trackingEvent.AddTagValue("sQr", inSqr);
+			trackingEvent.AddTagValue("sHit", inShit.ToString());
+			trackingEvent.AddTagValue("nai", inNai.ToString());
+			trackingEvent.AddTagValue("nbi", inNbi.ToString());
 
-			event1.AddTagValue("cat", inCat);
-			event1.AddTagValue("tcatid", inTcatid);
-			event1.AddTagValue("cpnip", inCpnip.ToString());
-			AddRoverTags(event1, "roverimp");
-			AddEventToSession(event1);
+			trackingEvent.AddTagValue("cat", inCat);
+			trackingEvent.AddTagValue("tcatid", inTcatid);
+			trackingEvent.AddTagValue("cpnip", inCpnip.ToString());
+			AddRoverTags(trackingEvent, "roverimp");
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1204,12 +1201,12 @@ namespace eBay.Common.eBay.DataManagers
 			// Did the user click anything?
 			if (!Enabled(kLevelOptional)) return;
 
-			var event1 = new TrackingEvent("LinkClick", kLevelOptional);
-			event1.AddTagValue("lurl", inURLString);
-			event1.AddTagValue("lrid", GetRoverId(EbaySettings.Instance.IsoCodeFromSiteId(EbaySettings.Instance.CurrentSiteId)));
-			event1.AddTagValue("lf", inUserFollowedLink ? "true" : "false");
+			var trackingEvent = new TrackingEvent("LinkClick", kLevelOptional);
+			trackingEvent.AddTagValue("lurl", inURLString);
+			trackingEvent.AddTagValue("lrid", GetRoverId(EbaySettings.Instance.IsoCodeFromSiteId(EbaySettings.Instance.CurrentSiteId)));
+			trackingEvent.AddTagValue("lf", inUserFollowedLink ? "true" : "false");
 
-			AddEventToSession(event1);
+			AddEventToSession(trackingEvent);
 
 			return;
 		}
@@ -1224,27 +1221,27 @@ namespace eBay.Common.eBay.DataManagers
 			if ((Mppid != null) && (OemId != null))
 			{
 
-			TrackingEvent event1;
+			TrackingEvent trackingEvent;
 			if (isUpgrade)
 			{
-				event1 = new TrackingEvent("Install", kLevelRequired);
+				trackingEvent = new TrackingEvent("Install", kLevelRequired);
 
-				AddRoverTags(event1, "roverimp");
-				event1.AddTagValue("mppid", Mppid);
-				event1.AddTagValue("mlch", "1");
-				event1.AddTagValue("maup", "1");
-				event1.AddTagValue("mfe", "upgrade-core");
+				AddRoverTags(trackingEvent, "roverimp");
+				trackingEvent.AddTagValue("mppid", Mppid);
+				trackingEvent.AddTagValue("mlch", "1");
+				trackingEvent.AddTagValue("maup", "1");
+				trackingEvent.AddTagValue("mfe", "upgrade-core");
 			}
 			else
 			{
-				event1 = new TrackingEvent("Launch", kLevelRequired);
-				AddRoverTags(event1, "roverimp");
-				event1.AddTagValue("mppid", Mppid);
-				event1.AddTagValue("mlch", "1");
-				event1.AddTagValue("mfe", "first-launch-core");
+				trackingEvent = new TrackingEvent("Launch", kLevelRequired);
+				AddRoverTags(trackingEvent, "roverimp");
+				trackingEvent.AddTagValue("mppid", Mppid);
+				trackingEvent.AddTagValue("mlch", "1");
+				trackingEvent.AddTagValue("mfe", "first-launch-core");
 
 			}
-				AddEventToSession(event1);
+				AddEventToSession(trackingEvent);
 			}
 
 			return;
@@ -1257,14 +1254,14 @@ namespace eBay.Common.eBay.DataManagers
 
 			if ((Mppid != null) && (OemId != null))
 			{
-				var event1 = new TrackingEvent("SignInSuccess", kLevelRequired);
+				var trackingEvent = new TrackingEvent("SignInSuccess", kLevelRequired);
 
-				AddRoverTags(event1, "roverimp");
-				event1.AddTagValue("mppid", Mppid);
-				event1.AddTagValue("mafs", "1");
-				event1.AddTagValue("mfe", "activate-core");
+				AddRoverTags(trackingEvent, "roverimp");
+				trackingEvent.AddTagValue("mppid", Mppid);
+				trackingEvent.AddTagValue("mafs", "1");
+				trackingEvent.AddTagValue("mfe", "activate-core");
 
-				AddEventToSession(event1);
+				AddEventToSession(trackingEvent);
 			}
 		}
 
@@ -1275,24 +1272,24 @@ namespace eBay.Common.eBay.DataManagers
 
 			if ((Mppid != null) && (OemId != null))
 			{
-				var event1 = new TrackingEvent("BidState", kLevelRequired);
+				var bidStateEvent = new TrackingEvent("BidState", kLevelRequired);
 
-				AddRoverTags(event1, "roverimp");
-				event1.AddTagValue("mppid", Mppid);
-				event1.AddTagValue("itm", inItem.Id);
-				event1.AddTagValue("shipsiteid", inItem.SiteId.ToString());
-				event1.AddTagValue("leaf", inItem.CategoryId);
-				event1.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
-				AddEventToSession(event1);
+				AddRoverTags(bidStateEvent, "roverimp");
+				bidStateEvent.AddTagValue("mppid", Mppid);
+				bidStateEvent.AddTagValue("itm", inItem.Id);
+				bidStateEvent.AddTagValue("shipsiteid", inItem.SiteId.ToString());
+				bidStateEvent.AddTagValue("leaf", inItem.CategoryId);
+				bidStateEvent.AddTagValue("curprice", inItem.CurrentPrice.FormattedLong);
+				AddEventToSession(bidStateEvent);
 
 
 				// The second event has no rover tags or mppid; it carries only the ROI command and
 				// URL. With the limit of 1, each of the two events goes out as its own package.
-				var event2 = new TrackingEvent("ROIEvent", kLevelRequired);
+				var roiEvent = new TrackingEvent("ROIEvent", kLevelRequired);
 
-				event2.AddTagValue("rvrcmd", "roverroi");
-				event2.AddTagValue("ru", inRoverROIUrl);
-				AddEventToSession(event2);
+				roiEvent.AddTagValue("rvrcmd", "roverroi");
+				roiEvent.AddTagValue("ru", inRoverROIUrl);
+				AddEventToSession(roiEvent);
 			}
 
 			return;
