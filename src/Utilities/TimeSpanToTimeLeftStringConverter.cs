@@ -43,59 +43,59 @@ namespace eBay.Common.eBay.Utilities
 
             if (ts != null)
             {
-                TimeSpan ts2 = ts.Value;
+                TimeSpan timeLeft = ts.Value;
                 // Zero and negative spans count as ended.
-                if (ts2.TotalSeconds <= 0)
+                if (timeLeft.TotalSeconds <= 0)
                 {
                     str = CommonStrings.TimeLeftEnded;
                 }
-                else if (ts2.TotalMinutes < 1)
+                else if (timeLeft.TotalMinutes < 1)
                 {
                     // Countdown mode shows exact seconds; otherwise a fixed "less than a minute"
                     // text is shown.
                     if (countDown)
                     {
-                        str = String.Format(CommonStrings.TimeLeftSeconds, ts2.Seconds);
+                        str = String.Format(CommonStrings.TimeLeftSeconds, timeLeft.Seconds);
                     }
                     else
                     {
                         str = CommonStrings.TimeLeftLessThanMinute;
                     }
                 }
-                else if (ts2.TotalHours < 1)
+                else if (timeLeft.TotalHours < 1)
                 {
                     if (countDown)
                     {
-                        str = String.Format(CommonStrings.TimeLeftMinutesSeconds, ts2.Minutes, ts2.Seconds);
+                        str = String.Format(CommonStrings.TimeLeftMinutesSeconds, timeLeft.Minutes, timeLeft.Seconds);
                     }
                     else
                     {
-                        str = String.Format(CommonStrings.TimeLeftMinutes, ts2.Minutes);
+                        str = String.Format(CommonStrings.TimeLeftMinutes, timeLeft.Minutes);
                     }
                 }
-                else if (ts2.TotalDays < 1)
+                else if (timeLeft.TotalDays < 1)
                 {
                     // Exactly 2 h 0 min shows hours only. Seconds are never shown once an hour or
                     // more is left.
-                    if (ts2.Minutes > 0)
+                    if (timeLeft.Minutes > 0)
                     {
-                        str = String.Format(CommonStrings.TimeLeftHoursMinutes, ts2.Hours, ts2.Minutes);
+                        str = String.Format(CommonStrings.TimeLeftHoursMinutes, timeLeft.Hours, timeLeft.Minutes);
                     }
                     else
                     {
-                        str = String.Format(CommonStrings.TimeLeftHoursOnly, ts2.Hours);
+                        str = String.Format(CommonStrings.TimeLeftHoursOnly, timeLeft.Hours);
                     }
                 }
                 else  // one day or more
                 {
                     // Days are not capped, so 40 days shows as 40 days.
-                    if (ts2.Hours > 0)
+                    if (timeLeft.Hours > 0)
                     {
-                        str = String.Format(CommonStrings.TimeLeftDaysHours, ts2.Days, ts2.Hours);
+                        str = String.Format(CommonStrings.TimeLeftDaysHours, timeLeft.Days, timeLeft.Hours);
                     }
                     else
                     {
-                        str = String.Format(CommonStrings.TimeLeftDaysOnly, ts2.Days);
+                        str = String.Format(CommonStrings.TimeLeftDaysOnly, timeLeft.Days);
                     }
                 }
             }

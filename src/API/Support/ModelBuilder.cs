@@ -751,16 +751,16 @@ namespace eBay.Common.eBay.API.Support
                List<string> values;
                IEnumerable<XElement> valueItems;
                string value;
-               foreach (XElement element2 in elements)
+               foreach (XElement nameValueElement in elements)
                {
-                  name = element2.GetChildString(ns + "Name");
+                  name = nameValueElement.GetChildString(ns + "Name");
                   if (!string.IsNullOrEmpty(name))
                   {
                      values = new List<string>();
-                     valueItems = element2.Elements(ns + "Value");
-                     foreach (XElement element3 in valueItems)
+                     valueItems = nameValueElement.Elements(ns + "Value");
+                     foreach (XElement valueElement in valueItems)
                      {
-                        value = element3.Value;
+                        value = valueElement.Value;
                         // Empty values and a bare "-" placeholder are dropped.
                         if (!string.IsNullOrEmpty(value) && !value.Equals("-"))
                         {

@@ -133,10 +133,10 @@ namespace eBay.Common.eBay.API.Support
         /// </summary>
         internal static int ReplaceAndReturnIntFromString(string input, string replaceChar)
         {
-            var temp = input.Replace(replaceChar, string.Empty);
-            if (!string.IsNullOrEmpty(temp))
+            var digits = input.Replace(replaceChar, string.Empty);
+            if (!string.IsNullOrEmpty(digits))
             {
-                return Convert.ToInt32(temp);
+                return Convert.ToInt32(digits);
             }
             return 0;
         }

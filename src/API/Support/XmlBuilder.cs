@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml.Linq;
+using eBay.Common.eBay.API.Models;
 using eBay.Common.eBay.API.Models.Finding;
 
 namespace eBay.Common.eBay.API.Support
@@ -283,7 +284,7 @@ namespace eBay.Common.eBay.API.Support
             }
         }
 
-        internal static void AddPriceGeneric(string nameSpace, XElement requestNode, string itemFilterName, global::eBay.Common.eBay.API.Models.AmountType inPrice)
+        internal static void AddPriceGeneric(string nameSpace, XElement requestNode, string itemFilterName, AmountType inPrice)
         {
             if (requestNode == null || itemFilterName == null || inPrice == null || inPrice.Value < 0.0)
             {

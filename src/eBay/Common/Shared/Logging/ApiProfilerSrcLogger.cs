@@ -52,7 +52,7 @@ namespace eBay.Common.Shared.Logging
         {
             // A request is logged when its level value is no higher than the configured Level, so
             // a logger left at None logs only levels whose value is no higher than None.
-            if ((int)Level < (int)level)
+            if (Level < level)
                 return false;
             else
                 return true;
@@ -67,8 +67,7 @@ namespace eBay.Common.Shared.Logging
         {
             if (ex != null)
             {
-                string message = String.Format("Exception thrown {0}. Trace: {1}", ex.Message, ex.StackTrace);
-                return message;
+                return String.Format("Exception thrown {0}. Trace: {1}", ex.Message, ex.StackTrace);
             }
             else
                 return "no exception details";

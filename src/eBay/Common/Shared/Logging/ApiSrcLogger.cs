@@ -33,12 +33,12 @@ namespace eBay.Common.Shared.Logging
             if (inRequestOrResponse == null)
                 return true;
 
-            string t = inRequestOrResponse.GetType().ToString();
+            string typeName = inRequestOrResponse.GetType().ToString();
 
             // An empty list means no non-null request or response is logged.
             foreach (var item in LoggingEnabledList)
             {
-                if (t.Contains(item))
+                if (typeName.Contains(item))
                 {
                     return true;
                 }

@@ -18,12 +18,10 @@ namespace eBay.Common.Shared.Utilities
         public static string GetSHA1Hash(string input)
         {
             IBuffer inputBuffer = CryptographicBuffer.ConvertStringToBinary(input, BinaryStringEncoding.Utf8);
-            HashAlgorithmProvider alghProv = HashAlgorithmProvider.OpenAlgorithm("SHA1");
+            HashAlgorithmProvider algorithmProvider = HashAlgorithmProvider.OpenAlgorithm("SHA1");
 
-            IBuffer hashed = alghProv.HashData(inputBuffer);
-            string result = CryptographicBuffer.EncodeToBase64String(hashed);
-
-            return result;
+            IBuffer hashed = algorithmProvider.HashData(inputBuffer);
+            return CryptographicBuffer.EncodeToBase64String(hashed);
         }
 
         public static bool VerifySHA1Hash(string input, string hash)
@@ -58,9 +56,7 @@ namespace eBay.Common.Shared.Utilities
         public static string ConvertDataToString(byte[] inData)
         {
             IBuffer buffer = CryptographicBuffer.CreateFromByteArray(inData);
-            string hex = CryptographicBuffer.EncodeToHexString(buffer);
-
-            return hex;
+            return CryptographicBuffer.EncodeToHexString(buffer);
         }
 
         public static string ConvertStringToBase64String(string inString)
@@ -70,9 +66,7 @@ namespace eBay.Common.Shared.Utilities
                 return null;
 
             IBuffer buffer = CryptographicBuffer.ConvertStringToBinary(inString, BinaryStringEncoding.Utf8);
-            string hex = CryptographicBuffer.EncodeToBase64String(buffer);
-
-            return hex;
+            return CryptographicBuffer.EncodeToBase64String(buffer);
         }
 
     }
